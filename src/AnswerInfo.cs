@@ -1,0 +1,5 @@
+public class AnswerInfo
+{
+	public int correct = 0;
+
+}
