@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Fills the challenge-friends list.
+/// </summary>
+public class HamFriends : MonoBehaviour {
+
+	public void GetMyHAMFriends()
+	{
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// One row of the games list: a game as the server has it.
+/// </summary>
+public class MultiplayerGame : MonoBehaviour {
+
+	public int GameId;
+
+	public string GameP1;
+
+	public string GameP1Name;
+
+	public string dateCreated;
+
+	public string questions;
+}
