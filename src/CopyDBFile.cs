@@ -80,8 +80,11 @@ public class CopyDBFile : MonoBehaviour
                     tempDb.Close();
 
                     // Delete comes first because File.Move throws when the target file exists.
+                    // db is reopened on the new file, so this session's reads and writes reach it.
+                    db.Close();
                     System.IO.File.Delete(fileNameWithPath);
                     System.IO.File.Move(tempFilenameWithPath, fileNameWithPath);
+                    db.Open(fileNameWithPath);
                 }
 
 			}
