@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using Microsoft.Data.Sqlite;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game as the player host does, on a data folder of its own.</summary>
+static class Run
+{
+	static string bundle;
+
+	/// <summary>The bundled HAM.db, built once from HAM.sql as the host builds it.</summary>
+	public static string Bundle
+	{
+		get
+		{
+			if (bundle == null) { bundle = NewFolder(); Host.BuildDatabase(bundle); }
+			return bundle;
+		}
+	}
+
+	public static string NewFolder()
+	{
+		string path = Path.Combine(Path.GetTempPath(), "ham-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(path);
+		return path;
+	}
+
+	/// <summary>A run of the game until the menu is up.</summary>
+	public static void ToMenu(string data = null, string streaming = null)
+	{
+		Host.Start(data ?? NewFolder(), streaming ?? Bundle);
+		Engine.Run(5);
+		Assert.NotNull(GameObject.Find("Game"));
+	}
+
+	public static object Sql(string db, string sql, params object[] values)
+	{
+		using (SqliteConnection connection = new SqliteConnection("Data Source=" + db + ";Pooling=False"))
+		{
+			connection.Open();
+			SqliteCommand command = connection.CreateCommand();
+			command.CommandText = sql;
+			for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("$" + (i + 1), values[i]);
+			return command.ExecuteScalar();
+		}
+	}
+}
