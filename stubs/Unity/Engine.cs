@@ -27,10 +27,11 @@ namespace UnityEngine
 		public static bool QuitRequested { get; internal set; }
 		public static IEnumerable<GameObject> Roots { get { return roots.ToList(); } }
 
-		/// <summary>Forgets every object and all state, for a new run in the same process.</summary>
+		/// <summary>Destroys every object and forgets all state, for a new run in the same process.</summary>
 		public static void Reset()
 		{
-			roots.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear();
+			foreach (GameObject root in roots.ToList()) DestroyNow(root);
+			coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear();
 			pendingLevel = null; QuitRequested = false; Input.escape = false;
 			Time.time = 0; Time.frameCount = 0;
 			PlayerPrefs.Load();
@@ -40,7 +41,6 @@ namespace UnityEngine
 		/// <summary>Marks an object and its children as a prefab: outside the scene, never started or found.</summary>
 		public static GameObject Prefab(GameObject go)
 		{
-			go.transform.parent = null;
 			roots.Remove(go);
 			go.isPrefab = true;
 			return go;

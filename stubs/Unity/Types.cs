@@ -143,7 +143,7 @@ namespace UnityEngine
 		public byte[] bytes { get; private set; }
 		public bool isDone { get { return true; } }
 		public string text { get { return bytes == null ? string.Empty : Encoding.UTF8.GetString(bytes); } }
-		public Texture2D texture { get { return bytes == null || bytes.Length == 0 ? null : new Texture2D(bytes) { name = Path.GetFileNameWithoutExtension(new Uri(url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(url).LocalPath : url) }; } }
+		public Texture2D texture { get { return bytes == null || bytes.Length == 0 ? null : new Texture2D(bytes) { name = Path.GetFileNameWithoutExtension(url.Split('?')[0]) }; } }
 
 		public WWW(string url)
 		{
