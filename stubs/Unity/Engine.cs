@@ -312,6 +312,17 @@ namespace UnityEngine
 			return methods[key] = found;
 		}
 
+		/// <summary>The method by name that takes the value, or else the one that takes nothing.</summary>
+		internal static MethodInfo FindMethod(Type type, string name, object value)
+		{
+			return FindMethod(type, name, value != null ? 1 : 0) ?? FindMethod(type, name, value != null ? 0 : 1);
+		}
+
+		internal static object[] Arguments(MethodInfo m, object value)
+		{
+			return m.GetParameters().Length == 1 ? new[] { value } : null;
+		}
+
 		static readonly Dictionary<Tuple<Type, string, int>, MethodInfo> methods = new Dictionary<Tuple<Type, string, int>, MethodInfo>();
 
 		internal static void Call(MonoBehaviour mb, MethodInfo m, object[] args)

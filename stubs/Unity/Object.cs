@@ -123,8 +123,8 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToList())
 			{
-				MethodInfo m = Engine.FindMethod(mb.GetType(), methodName, value != null ? 1 : 0) ?? Engine.FindMethod(mb.GetType(), methodName, value != null ? 0 : 1);
-				if (m != null) Engine.Call(mb, m, m.GetParameters().Length == 1 ? new[] { value } : null);
+				MethodInfo m = Engine.FindMethod(mb.GetType(), methodName, value);
+				if (m != null) Engine.Call(mb, m, Engine.Arguments(m, value));
 			}
 		}
 
@@ -221,9 +221,9 @@ namespace UnityEngine
 		/// <summary>Finds the coroutine method by name, any visibility; StopCoroutine stops it by that name.</summary>
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			MethodInfo m = Engine.FindMethod(GetType(), methodName, value != null ? 1 : 0) ?? Engine.FindMethod(GetType(), methodName, value != null ? 0 : 1);
+			MethodInfo m = Engine.FindMethod(GetType(), methodName, value);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			IEnumerator routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
+			IEnumerator routine = (IEnumerator)m.Invoke(this, Engine.Arguments(m, value));
 			return Engine.StartCoroutine(this, routine, methodName);
 		}
 
