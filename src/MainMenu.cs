@@ -417,14 +417,14 @@ public class MainMenu : MonoBehaviour
             Menu.SetActive(true);
         }
 
-        else if (CurrentPage == 13)  //Friends
+        else if (CurrentPage == 13)  //HAM Friends
         {
             //Sent to Main Menu
             CurrentPage = 0;
             BackButton.gameObject.SetActive(false);
             TweenAlpha.Begin(Backgrounds[0], 0.3f, 1f);
             TweenAlpha.Begin(Backgrounds[2], 0.3f, 0f);
-            Friends.SetActive(false);
+            HAMFriends.SetActive(false);
             Menu.SetActive(true);
         }
 
