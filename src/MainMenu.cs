@@ -82,6 +82,40 @@ public class MainMenu : MonoBehaviour
     public bool Music = true;
     public bool Vibrate = true;
 
+    /*FACEBOOK SIGN IN*/
+
+    void FacebookLoginCall()
+    {
+        FB.Login("public_profile,user_friends", result =>
+        {
+            // A failed or cancelled sign-in leaves the menu as it is.
+            if (result.Error != null || !FB.IsLoggedIn)
+            {
+                Util.LogError(result.Error ?? "Sign-in cancelled");
+                return;
+            }
+
+            FB.API("/me?fields=id,first_name", Facebook.HttpMethod.GET, me =>
+            {
+                if (me.Error != null)
+                {
+                    Util.LogError(me.Error);
+                    return;
+                }
+                GameStateManager.Username = (Json.Deserialize(me.Text) as Dictionary<string, object>)["first_name"] as string;
+                ProfileName.GetComponent<UILabel>().text = GameStateManager.Username;
+            });
+
+            LoadPicture(Util.GetPictureURL(FB.UserId, 128, 128), texture =>
+            {
+                GameStateManager.UserTexture = texture;
+                FacebookLogOut.transform.parent.gameObject.GetComponent<UITexture>().mainTexture = texture;
+            });
+
+            JustEnter();
+        });
+    }
+
     /*FACEBOOK LOGOUT*/
 
     void FacebookLogoutCall()
