@@ -133,7 +133,7 @@ public static class Host
 		UITexture texture = go.GetComponent<UITexture>();
 		UIWidget widget = go.GetComponent<UIWidget>();
 		UIPanel panel = go.GetComponent<UIPanel>();
-		if (go.GetComponent<UIButtonMessage>() != null) { line.Append(" [button]"); shows = true; }
+		if (go.GetComponent<UIButtonMessage>() != null || go.GetComponent<UIButtonActivate>() != null) { line.Append(" [button]"); shows = true; }
 		if (label != null) { line.Append(" \"" + label.text + "\""); shows = true; }
 		if (sprite != null) { line.Append(" sprite=" + sprite.spriteName); shows = true; }
 		if (texture != null) { line.Append(" texture=" + (texture.mainTexture ? texture.mainTexture.name : "none")); shows = true; }

@@ -72,6 +72,18 @@ public class UIButtonMessage : MonoBehaviour
 	}
 }
 
+/// <summary>A tap sets the target object's active state (a popup's close button).</summary>
+public class UIButtonActivate : MonoBehaviour
+{
+	public GameObject target;
+	public bool state = true;
+
+	void OnClick()
+	{
+		if (enabled && target != null) target.SetActive(state);
+	}
+}
+
 /// <summary>Moves from its start value to its end value over duration seconds, after delay, then turns itself off.</summary>
 public abstract class UITweener : MonoBehaviour
 {
