@@ -28,12 +28,37 @@ static class Run
 		return path;
 	}
 
-	/// <summary>A run of the game until the menu is up.</summary>
+	/// <summary>A run of the game until the menu is up, signed out of Facebook as a new process is.</summary>
 	public static void ToMenu(string data = null, string streaming = null)
 	{
+		FB.Logout();
 		Host.Start(data ?? NewFolder(), streaming ?? Bundle);
 		Engine.Run(5);
 		Assert.NotNull(GameObject.Find("Game"));
+	}
+
+	/// <summary>Taps each object in turn as the host's tap command does.</summary>
+	public static void Tap(params string[] paths)
+	{
+		foreach (string path in paths) Assert.Equal("", Host.Execute("tap " + path));
+	}
+
+	public static bool Shown(string path)
+	{
+		GameObject go = Host.Find(path);
+		return go != null && go.activeInHierarchy;
+	}
+
+	/// <summary>What the action prints on standard output and standard error.</summary>
+	public static string Printed(Action action)
+	{
+		TextWriter output = Console.Out, error = Console.Error;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		Console.SetError(printed);
+		try { action(); }
+		finally { Console.SetOut(output); Console.SetError(error); }
+		return printed.ToString();
 	}
 
 	public static object Sql(string db, string sql, params object[] values)

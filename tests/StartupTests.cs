@@ -16,8 +16,8 @@ public class StartupTests
 		Assert.True(File.Exists(Path.Combine(data, "HAM.db")));
 		Engine.Run(0.4f);
 		Assert.NotNull(GameObject.Find("Game"));
-		Assert.Null(GameObject.Find("Loader"));
-		Assert.Single(Engine.Roots.Where(r => r.name == "GameManager"));
+		Assert.DoesNotContain(Engine.Roots, r => r.GetComponent<LoadGame>() != null);
+		Assert.Single(Engine.Roots, r => r.name == "GameManager");
 		Assert.Equal(new[] { 30, 20, 15 }, new[] { GameManager.instance.GetEliminate(), GameManager.instance.GetFreeze(), GameManager.instance.GetSkip() });
 		Assert.Equal(3, GameManager.instance.worlds.Count);
 	}
