@@ -2,7 +2,7 @@
 using System;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
 	public static void Build(string name)
 	{
@@ -160,24 +160,9 @@ public static class Scenes
 		menu.MultiplayerMessageCenter = Popup("MultiplayerMessageCenter", game, "سجل الدخول بفيسبوك لتلعب مع أصدقائك");
 		menu.MessageCenter = Popup("MessageCenter", game, "");
 
-		// Placeholders for the practice, journey and multiplayer pages.
-		menu.PracticeMode = Obj("PracticeMode", game, false);
-		menu.PracticeThemes = Obj("ThemesParent", menu.PracticeMode);
-		menu.PracticeInGame = Obj("PracticeGame", menu.PracticeMode, false);
-		menu.JourneyMode = Obj("JourneyMode", game);
-		menu.JourneyInGame = Obj("JourneyGame", menu.JourneyMode);
-		menu.WorldsScrollBar = Obj("WorldsScrollBar", menu.JourneyMode, false);
-		menu.JourneyWorlds = Obj("WorldsParent", menu.JourneyMode, false);
-		menu.JourneyLevels = Obj("JourneyLevels", menu.JourneyMode, false);
-		menu.JourneyQuestions = Obj("JourneyQuestions", menu.JourneyMode, false);
-		menu.WinScene = Obj("WinScene", menu.JourneyMode, false);
-		menu.Multiplayer = Obj("Multiplayer", game, false);
-		menu.MultiplayerGames = Obj("MultiplayerGames", menu.Multiplayer);
-		menu.MultiplayerGameDetail = Obj("MultiplayerGameDetail", menu.Multiplayer, false);
-		menu.MultiplayerScoreScene = Obj("MultiplayerScoreScene", menu.Multiplayer, false);
-		menu.MultiplayerChallengeFriends = Obj("MultiplayerChallengeFriends", menu.Multiplayer, false);
-		menu.MultiplayerInGameObject = Obj("MultiplayerInGame", menu.Multiplayer, false);
-		menu.ChallengeMessage = Obj("ChallengeMessage", game, false);
+		PracticePage(game, menu);
+		JourneyPage(game, menu);
+		MultiplayerPage(game, menu);
 
 		LoaderController loader = Obj("Loader").AddComponent<LoaderController>();
 		Sprite("LoaderParent", loader.gameObject, "loader", false);
