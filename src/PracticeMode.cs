@@ -41,6 +41,8 @@ public class PracticeMode : MonoBehaviour {
 
 	public bool AlreadyAnswered = false;
 
+	private XxTeaHelper xxtea = new XxTeaHelper ();
+
 
 
 	void Start () {
@@ -88,6 +90,11 @@ public class PracticeMode : MonoBehaviour {
 		if(Questions.Count > 0)
 		{
 			int questionIndex = UnityEngine.Random.Range(0,Questions.Count);
+			QuestionInfo picked = Questions[questionIndex];
+			picked.question = xxtea.XxteaDecryptFromBase64(picked.question, xxtea.XXTEAKey);
+			picked.trueanswer = xxtea.XxteaDecryptFromBase64(picked.trueanswer, xxtea.XXTEAKey);
+			picked.false1 = xxtea.XxteaDecryptFromBase64(picked.false1, xxtea.XXTEAKey);
+			picked.false2 = xxtea.XxteaDecryptFromBase64(picked.false2, xxtea.XXTEAKey);
 
 			foreach(Transform child in QuestionPartsParent.transform)
 			{
