@@ -691,6 +691,7 @@ public class JourneyMode : MonoBehaviour {
 		} else {
 			Debug.Log("Continue Button");
 			UnloadLevel ();
+			UnloadWorld ();
 			mMenu.LoadLevels();
 			CorrectEasyAnswers = 0;
 			CorrectMediumAnswers = 0;
