@@ -97,7 +97,8 @@ public static class Host
 		{
 			string[] names = path.Split('/');
 			Transform t = Engine.Roots.Where(r => r.name == names[0]).Select(r => r.transform).FirstOrDefault();
-			for (int i = 1; i < names.Length && t != null; i++) t = t.FindChild(names[i]);
+			// "#N" stands for the Nth child, whatever its name (clones share theirs).
+			for (int i = 1; i < names.Length && t != null; i++) t = names[i].StartsWith("#") ? t.Cast<Transform>().ElementAtOrDefault(int.TryParse(names[i].Substring(1), out int n) ? n - 1 : -1) : t.FindChild(names[i]);
 			return t == null ? null : t.gameObject;
 		}
 		List<GameObject> found = Engine.Roots.SelectMany(r => Engine.Under(r)).Where(g => g.activeInHierarchy && g.name == path).ToList();
@@ -137,6 +138,8 @@ public static class Host
 		if (label != null) { line.Append(" \"" + label.text + "\""); shows = true; }
 		if (sprite != null) { line.Append(" sprite=" + sprite.spriteName); shows = true; }
 		if (texture != null) { line.Append(" texture=" + (texture.mainTexture ? texture.mainTexture.name : "none")); shows = true; }
+		UISlider slider = go.GetComponent<UISlider>();
+		if (slider != null) { line.Append(" value=" + slider.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)); shows = true; }
 		if (go.audio != null) { line.Append(go.audio.isPlaying ? " audio=playing" : " audio=paused"); shows = true; }
 		if (widget != null && widget.alpha < 1f) line.Append(" alpha=" + widget.alpha.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 		if (panel != null && panel.alpha < 1f) line.Append(" alpha=" + panel.alpha.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
