@@ -107,6 +107,7 @@ public class JourneyTests
 		Assert.True(Map.Questions[1].GetComponent<QuestionItem>().canAnswer && Map.Questions[2].GetComponent<QuestionItem>().canAnswer);
 
 		Open(Map.Questions[1]);
+		question = Journey.QuestionLabel.GetComponent<HAMArabicText>().text;
 		Run.Tap(Answer(0).name);
 		Assert.Equal("Wrong1", Active("Game/JourneyMode/JourneyGame/WrongIcons"));
 		Assert.True(Run.Shown("WrongBanner"));
@@ -205,7 +206,7 @@ public class JourneyTests
 		Assert.Equal(score.ToString(), Host.Find("Game/JourneyMode/WinScene/Score").GetComponent<UILabel>().text);
 		Assert.Equal((long)score, Run.Sql(Db, "SELECT Score FROM Levels WHERE id = 1"));
 		Assert.Equal(3L, Run.Sql(Db, "SELECT Stars FROM Levels WHERE id = 1"));
-		DatabaseGetter.unlockLevel(10);
+		DatabaseGetter.unlockLevel(10); // as if levels 2-9 were played
 		Run.Tap("ContinueButton");
 		Assert.Equal(0f, Journey.Score);
 		Assert.Equal(10, Children("Game/JourneyMode/JourneyLevels/LevelsParent").Length);
