@@ -354,22 +354,22 @@ public class JourneyMode : MonoBehaviour {
 			switch (CurrentTheme)
 			{
 			case 1:
-				mMenu.QuestionsHistory.RemoveAt(currentRandomQuestion);
+				mMenu.QuestionsHistory.RemoveAll(q => q.id == CurrentQuestionId);
 				break;
 			case 2:
-				mMenu.QuestionsGeo.RemoveAt(currentRandomQuestion);
+				mMenu.QuestionsGeo.RemoveAll(q => q.id == CurrentQuestionId);
 				break;
 			case 3:
-				mMenu.QuestionsScience.RemoveAt(currentRandomQuestion);
+				mMenu.QuestionsScience.RemoveAll(q => q.id == CurrentQuestionId);
 				break;
 			case 4:
-				mMenu.QuestionsArts.RemoveAt(currentRandomQuestion);
+				mMenu.QuestionsArts.RemoveAll(q => q.id == CurrentQuestionId);
 				break;
 			case 5:
-				mMenu.QuestionsSports.RemoveAt(currentRandomQuestion);
+				mMenu.QuestionsSports.RemoveAll(q => q.id == CurrentQuestionId);
 				break;
 			case 6:
-				mMenu.QuestionsLiterature.RemoveAt(currentRandomQuestion);
+				mMenu.QuestionsLiterature.RemoveAll(q => q.id == CurrentQuestionId);
 				break;
 			}
 
@@ -1624,32 +1624,32 @@ public class JourneyMode : MonoBehaviour {
 				{
 				case 1:
 				{
-					mMenu.QuestionsHistory.RemoveAt(currentRandomQuestion);
+					mMenu.QuestionsHistory.RemoveAll(q => q.id == CurrentQuestionId);
 					break;
 				}
 				case 2:
 				{
-					mMenu.QuestionsGeo.RemoveAt(currentRandomQuestion);
+					mMenu.QuestionsGeo.RemoveAll(q => q.id == CurrentQuestionId);
 					break;
 				}
 				case 3:
 				{
-					mMenu.QuestionsScience.RemoveAt((currentRandomQuestion));
+					mMenu.QuestionsScience.RemoveAll(q => q.id == CurrentQuestionId);
 					break;
 				}
 				case 4:
 				{
-					mMenu.QuestionsArts.RemoveAt(currentRandomQuestion);
+					mMenu.QuestionsArts.RemoveAll(q => q.id == CurrentQuestionId);
 					break;
 				}
 				case 5:
 				{
-					mMenu.QuestionsSports.RemoveAt(currentRandomQuestion);
+					mMenu.QuestionsSports.RemoveAll(q => q.id == CurrentQuestionId);
 					break;
 				}
 				case 6:
 				{
-					mMenu.QuestionsLiterature.RemoveAt(currentRandomQuestion);
+					mMenu.QuestionsLiterature.RemoveAll(q => q.id == CurrentQuestionId);
 					break;
 				}
 				}

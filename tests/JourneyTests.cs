@@ -36,11 +36,16 @@ public class JourneyTests
 		Engine.Run(5);
 	}
 
-	/// <summary>Taps the button and checks the score gained: the seconds left, doubled on the double-score node; then back to the map.</summary>
+	static IEnumerable<QuestionInfo> Pools { get { MainMenu m = Journey.mMenu; return m.QuestionsHistory.Concat(m.QuestionsGeo).Concat(m.QuestionsScience).Concat(m.QuestionsArts).Concat(m.QuestionsSports).Concat(m.QuestionsLiterature); } }
+
+	/// <summary>Taps the button and checks the score gained: the seconds left, doubled on the double-score node, and the question, only it, out of the pools; then back to the map.</summary>
 	static void Gains(GameObject node, string button)
 	{
 		float before = Journey.Score, left = Mathf.CeilToInt(Slider * 20 * 100) / 100f;
+		int pooled = Pools.Count();
 		Run.Tap(button);
+		Assert.Equal(pooled - 1, Pools.Count());
+		Assert.DoesNotContain(Journey.CurrentQuestionId, Pools.Select(q => q.id));
 		Assert.Equal(Mathf.CeilToInt(before + left * (1 + node.GetComponent<QuestionItem>().doubleScore)), Journey.Score);
 		Assert.Equal(Journey.Score.ToString(), Journey.ScoreLabel.GetComponent<UILabel>().text);
 		Engine.Run(3.5f);
