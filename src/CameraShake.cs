@@ -7,8 +7,8 @@ using UnityEngine;
 public class CameraShake : MonoBehaviour {
 
 	public bool shakeNow;
-	public float duration = 0.3f;
-	public float amount = 10f;
+	private float duration = 0.3f;
+	private float amount = 10f;
 
 	private Vector3 restPosition;
 	private float shakeTime;
