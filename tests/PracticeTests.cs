@@ -21,7 +21,8 @@ public class PracticeTests
 		Assert.Equal(6, Host.Find("Game/PracticeMode/ThemesParent").transform.childCount);
 		int theme = Host.Find("علوم").GetComponent<ThemeButton>().ThemeId;
 		Run.Tap("علوم");
-		string[] parts = Children("Game/PracticeMode/PracticeGame/QuestionPartsParent").Select(Text).ToArray();
+		GameObject[] shown = Children("Game/PracticeMode/PracticeGame/QuestionPartsParent");
+		string[] parts = shown.Select(Text).ToArray();
 		Assert.Equal(2, parts.Length);
 		XxTeaHelper xxtea = new XxTeaHelper();
 		GameObject right = Answers().Single(a => a.GetComponent<Answer>().CorrectAnswer == 1);
@@ -33,7 +34,7 @@ public class PracticeTests
 		Assert.DoesNotContain("False", Sprites());
 		Engine.Run(2);
 		Assert.DoesNotContain("Correct", Sprites());
-		Assert.NotEqual(parts[0], Text(Children("Game/PracticeMode/PracticeGame/QuestionPartsParent")[0]));
+		Assert.Equal(2, Children("Game/PracticeMode/PracticeGame/QuestionPartsParent").Except(shown).Count());
 
 		GameObject wrong = Answers().First(a => a.GetComponent<Answer>().CorrectAnswer == 0);
 		Run.Tap(wrong.name);
