@@ -104,6 +104,11 @@ public class MainMenu : MonoBehaviour
                 }
                 GameStateManager.Username = (Json.Deserialize(me.Text) as Dictionary<string, object>)["first_name"] as string;
                 ProfileName.GetComponent<UILabel>().text = GameStateManager.Username;
+
+                string encryptedUserText = enc.XxteaEncryptToBase64(GameStateManager.Username + "~" + FB.UserId, enc.XXTEAKey);
+                encryptedUserText = encryptedUserText.Replace("+", "-");
+                encryptedUserText = encryptedUserText.Replace("/", "_");
+                StartCoroutine("AddUser", encryptedUserText);
             });
 
             LoadPicture(Util.GetPictureURL(FB.UserId, 128, 128), texture =>
@@ -114,6 +119,31 @@ public class MainMenu : MonoBehaviour
 
             JustEnter();
         });
+    }
+
+    string url = "http://game-server.example/ham/";
+    XxTeaHelper enc = new XxTeaHelper();
+
+    /// <summary>
+    /// Asks the game server for the signed-in player's user id (the same one for the same Facebook
+    /// id) and keeps it, for the friends, challenges and pushes.
+    /// </summary>
+    IEnumerator AddUser(string s)
+    {
+        string post_url = url + "adduser.php?e=" + s;
+        Debug.Log("POST URL : " + post_url);
+        WWW data_post = new WWW(post_url);
+        yield return data_post;
+        if (data_post.error == null)
+        {
+            GameManager.instance.DBUserID = int.Parse(data_post.text.Trim('\n'));
+            PlayerPrefs.SetInt("DBUserID", GameManager.instance.DBUserID);
+            PlayerPrefs.Save();
+        }
+        else
+        {
+            Debug.Log("Error Adding User");
+        }
     }
 
     /*FACEBOOK LOGOUT*/
