@@ -12,4 +12,18 @@ public class MultiplayerScoreScene : MonoBehaviour {
 	public int currentPlayer;
 
 	public GameObject ResultLabel;
+
+	/// <summary>
+	/// Win, loss or draw with both scores once the opponent has played, else that the opponent has
+	/// not played yet.
+	/// </summary>
+	public void ShowResult(int score, int opponentScore, bool opponentPlayed)
+	{
+		string result = "لم يلعب منافسك بعد";
+		if (opponentPlayed) {
+			result = (score > opponentScore ? "فزت" : score < opponentScore ? "خسرت" : "تعادل") + " " + score + " - " + opponentScore;
+		}
+		ResultLabel.GetComponent<HAMArabicText>().text = result;
+		ResultLabel.GetComponent<HAMArabicText>().ConvertText();
+	}
 }
