@@ -146,6 +146,7 @@ public class Multiplayer : MonoBehaviour
 				mGameplay.CurrentPlayer = 1;
 				mGameplay.GameDateCreated = date;
 
+				SearchingForOpponent.GetComponent<MultiplayerSearchForOpponent> ().Fill ();
 				SearchingForOpponent.SetActive (true);
 				LoaderController.TurnOffLoader (this.gameObject);
 			} else if (g [0] == "2") {
