@@ -6,11 +6,90 @@ public static partial class Scenes
 	static void MultiplayerPage(GameObject game, MainMenu menu)
 	{
 		menu.Multiplayer = Obj("Multiplayer", game, false);
+		Multiplayer multiplayer = menu.Multiplayer.AddComponent<Multiplayer>();
+		multiplayer.mMenu = menu;
+		multiplayer.BackButton = menu.BackButton;
+		string[] bots = { "سالم", "نورة", "فهد", "ليلى", "خالد" };
+		for (int i = 0; i < bots.Length; i++)
+		{
+			multiplayer.BOTNames.Add(bots[i]);
+			multiplayer.BOTThumbs.Add(new Texture2D(1, 1) { name = "bot" + i });
+		}
+
+		multiplayer.GamePage = Obj("GamePage", menu.Multiplayer);
+		Button("FindGameButton", multiplayer.GamePage, menu.Multiplayer, "FindGame", "ابحث عن منافس");
+		Button("ChallengeButton", multiplayer.GamePage, menu.Multiplayer, "ChallengeFriend", "تحد أصدقاءك");
+
+		// The games list: one GameItem row a game.
 		menu.MultiplayerGames = Obj("MultiplayerGames", menu.Multiplayer);
-		menu.MultiplayerGameDetail = Obj("MultiplayerGameDetail", menu.Multiplayer, false);
-		menu.MultiplayerScoreScene = Obj("MultiplayerScoreScene", menu.Multiplayer, false);
-		menu.MultiplayerChallengeFriends = Obj("MultiplayerChallengeFriends", menu.Multiplayer, false);
+		multiplayer.MultiplayerGamesParent = menu.MultiplayerGames;
+		multiplayer.GameScroll = Obj("InfiniteScroller", menu.MultiplayerGames);
+		multiplayer.GameScroll.AddComponent<UIScrollView>();
+		multiplayer.GamesScrollGrid = Obj("Grid", multiplayer.GameScroll);
+		multiplayer.GamesScrollGrid.AddComponent<UIGrid>();
+		GamesListPopulator games = multiplayer.GameScroll.AddComponent<GamesListPopulator>();
+		games.mPlayer = multiplayer;
+		games.GameItem = Engine.Prefab(new GameObject("GameItem"));
+		games.GameItem.AddComponent<MultiplayerGame>();
+		games.GameItem.AddComponent<UISprite>().spriteName = "GameRow";
+		Label("Name", games.GameItem, "", true);
+		Label("Score", games.GameItem, "");
+
+		// The in-game object and the AnswerItem prefab of its answers.
 		menu.MultiplayerInGameObject = Obj("MultiplayerInGame", menu.Multiplayer, false);
+		MultiplayerGameplay gameplay = menu.MultiplayerInGameObject.AddComponent<MultiplayerGameplay>();
+		multiplayer.MultiplayerGameObject = menu.MultiplayerInGameObject;
+		multiplayer.mGameplay = gameplay;
+		gameplay.mPlayer = multiplayer;
+		gameplay.player2TextureInGame = Obj("Player2Picture", menu.MultiplayerInGameObject).AddComponent<UITexture>();
+		gameplay.ScoreLabel = Label("ScoreLabel", menu.MultiplayerInGameObject, "0");
+		gameplay.QuestionLabel = Label("QuestionLabel", menu.MultiplayerInGameObject, "", true).gameObject;
+		gameplay.AnswersParent = Obj("Answers", menu.MultiplayerInGameObject);
+		gameplay.AnswerItem = Engine.Prefab(new GameObject("AnswerItem"));
+		gameplay.AnswerItem.AddComponent<Answer>();
+		gameplay.AnswerItem.AddComponent<UISprite>().spriteName = "MainButton";
+		gameplay.AnswerItem.AddComponent<UIButtonMessage>();
+		Label("Label", gameplay.AnswerItem, "", true);
+
+		// The search screen: the player, and the opponent sliding in from below.
+		multiplayer.SearchingForOpponent = Obj("SearchingForOpponent", menu.Multiplayer, false);
+		MultiplayerSearchForOpponent search = multiplayer.SearchingForOpponent.AddComponent<MultiplayerSearchForOpponent>();
+		search.mPlayer = multiplayer;
+		search.mGamePlay = gameplay;
+		search.EmptyThumb = new Texture2D(1, 1) { name = "EmptyThumb" };
+		search.TextLabel = Label("TextLabel", multiplayer.SearchingForOpponent, "جاري البحث عن منافس", true).gameObject;
+		GameObject player1 = Obj("Player1", multiplayer.SearchingForOpponent);
+		search.player1Name = Label("Name", player1, "", true);
+		search.player1Texture = Obj("Picture", player1).AddComponent<UITexture>();
+		search.Player2 = Obj("Player2", multiplayer.SearchingForOpponent);
+		search.Player2.transform.localPosition = new Vector3(0, -1012, 0);
+		TweenPosition slide = search.Player2.AddComponent<TweenPosition>();
+		slide.from = search.Player2.transform.localPosition;
+		slide.duration = 0.5f;
+		slide.enabled = false;
+		search.player2Name = Label("Name", search.Player2, "", true);
+		search.player2Texture = Obj("Picture", search.Player2).AddComponent<UITexture>();
+
+		// The score scene; its result label is the one Multiplayer clears for a new match.
+		menu.MultiplayerScoreScene = Obj("MultiplayerScoreScene", menu.Multiplayer, false);
+		multiplayer.WinScene = menu.MultiplayerScoreScene;
+		gameplay.mpScore = menu.MultiplayerScoreScene.AddComponent<MultiplayerScoreScene>();
+		Label("Title", menu.MultiplayerScoreScene, "النتيجة", true);
+		gameplay.mpScore.ResultLabel = multiplayer.resultTest = Label("ResultLabel", menu.MultiplayerScoreScene, "", true).gameObject;
+
+		// Placeholders for the friends issue: details, challenge-friends list, challenge message.
+		menu.MultiplayerGameDetail = multiplayer.GameDetails = Obj("MultiplayerGameDetail", menu.Multiplayer, false);
+		menu.MultiplayerChallengeFriends = Obj("MultiplayerChallengeFriends", menu.Multiplayer, false);
+		multiplayer.FriendsScroll = Obj("HAMFriendsScroll", menu.MultiplayerChallengeFriends);
+		multiplayer.FriendsScroll.AddComponent<HamFriends>();
+		Obj("Table", multiplayer.FriendsScroll);
 		menu.ChallengeMessage = Obj("ChallengeMessage", game, false);
+
+		// The push plugin's receiver; its Start loads the match question pool.
+		PushNotificationManagerAndroid push = Obj("PushNotificationManager").AddComponent<PushNotificationManagerAndroid>();
+		push.ChallengeMessage = menu.ChallengeMessage;
+		push.mGameplay = gameplay;
+		push.mMenu = menu;
+		push.BackButton = menu.BackButton;
 	}
 }
