@@ -45,11 +45,8 @@ public static partial class Scenes
 		gameplay.ScoreLabel = Label("ScoreLabel", menu.MultiplayerInGameObject, "0");
 		gameplay.QuestionLabel = Label("QuestionLabel", menu.MultiplayerInGameObject, "", true).gameObject;
 		gameplay.AnswersParent = Obj("Answers", menu.MultiplayerInGameObject);
-		gameplay.AnswerItem = Engine.Prefab(new GameObject("AnswerItem"));
+		gameplay.AnswerItem = Engine.Prefab(Button("AnswerItem", null, null, null, "", "MainButton"));
 		gameplay.AnswerItem.AddComponent<Answer>();
-		gameplay.AnswerItem.AddComponent<UISprite>().spriteName = "MainButton";
-		gameplay.AnswerItem.AddComponent<UIButtonMessage>();
-		Label("Label", gameplay.AnswerItem, "", true);
 
 		// The search screen: the player, and the opponent sliding in from below.
 		multiplayer.SearchingForOpponent = Obj("SearchingForOpponent", menu.Multiplayer, false);
