@@ -13,11 +13,9 @@ public class JourneyTests
 
 	static float Slider { get { return Journey.Timer.GetComponent<UISlider>().value; } }
 
-	static GameObject[] Children(string path) { return Host.Find(path).transform.Cast<Transform>().Select(t => t.gameObject).ToArray(); }
+	static string Active(string path) { return string.Join(" ", Run.Children(path).Where(c => c.activeSelf).Select(c => c.name)); }
 
-	static string Active(string path) { return string.Join(" ", Children(path).Where(c => c.activeSelf).Select(c => c.name)); }
-
-	static GameObject Answer(int correct) { return Children("Game/JourneyMode/JourneyGame/AnswersParent").First(a => a.GetComponent<Answer>().CorrectAnswer == correct); }
+	static GameObject Answer(int correct) { return Run.Children("Game/JourneyMode/JourneyGame/AnswersParent").First(a => a.GetComponent<Answer>().CorrectAnswer == correct); }
 
 	static string Db { get { return Application.persistentDataPath + "/HAM.db"; } }
 
@@ -77,14 +75,14 @@ public class JourneyTests
 		Run.Tap("Game/JourneyMode/WorldsParent/#2");
 		Assert.True(Run.Shown("Game/JourneyMode/LockedWorldMessage"));
 		Run.Tap("CloseButton", "Game/JourneyMode/WorldsParent/#1");
-		Assert.Equal(10, Children("Game/JourneyMode/JourneyLevels/LevelsParent").Length);
+		Assert.Equal(10, Run.Children("Game/JourneyMode/JourneyLevels/LevelsParent").Length);
 		Assert.Equal("LevelNumber Stars Highlight", Active("Game/JourneyMode/JourneyLevels/LevelsParent/#1"));
 		Assert.Equal("", Active("Game/JourneyMode/JourneyLevels/LevelsParent/#1/Stars"));
 		Assert.Equal("Lock", Active("Game/JourneyMode/JourneyLevels/LevelsParent/#10"));
 		Run.Tap("BackButton");
 		Engine.Run(0.2f);
 		Assert.False(Run.Shown("Game/JourneyMode/JourneyLevels"));
-		Assert.Equal(3, Children("Game/JourneyMode/WorldsParent").Length);
+		Assert.Equal(3, Run.Children("Game/JourneyMode/WorldsParent").Length);
 		Assert.Equal(1f, Host.Find("Game/JourneyMode/WorldsParent").GetComponent<UIPanel>().alpha);
 	}
 
@@ -104,7 +102,7 @@ public class JourneyTests
 		XxTeaHelper xxtea = new XxTeaHelper();
 		Assert.Equal((long)first.GetComponent<QuestionItem>().MyTheme.id, Run.Sql(Db, "SELECT themeid FROM Questions WHERE difficulty = 1 AND question = $1 AND trueanswer = $2",
 			xxtea.XxteaEncryptToBase64(question, xxtea.XXTEAKey), xxtea.XxteaEncryptToBase64(Answer(1).transform.FindChild("Label").GetComponent<HAMArabicText>().text, xxtea.XXTEAKey)));
-		Assert.Equal(new[] { -260f, -130f, 0f }, Children("Game/JourneyMode/JourneyGame/AnswersParent").Select(a => a.transform.localPosition.y).OrderBy(y => y));
+		Assert.Equal(new[] { -260f, -130f, 0f }, Run.Children("Game/JourneyMode/JourneyGame/AnswersParent").Select(a => a.transform.localPosition.y).OrderBy(y => y));
 		float running = Slider;
 		Engine.Run(0.5f);
 		Assert.True(Slider < running && running < 1);
@@ -169,7 +167,7 @@ public class JourneyTests
 		Assert.Equal(frozen, Slider);
 		Run.Tap("EliminateButton", "SkipButton");
 		Assert.Equal("30 15", Journey.EliminateCounterLabel.text + " " + Journey.SkipCounterLabel.text);
-		Assert.All(Children("Game/JourneyMode/JourneyGame/AnswersParent"), a => Assert.True(a.collider.enabled));
+		Assert.All(Run.Children("Game/JourneyMode/JourneyGame/AnswersParent"), a => Assert.True(a.collider.enabled));
 		Engine.Run(1);
 		Assert.True(Slider < frozen);
 		Gains(Map.Questions[0], Answer(1).name);
@@ -182,7 +180,7 @@ public class JourneyTests
 		Assert.True(camera.shakeNow);
 		Assert.Equal(29, GameManager.instance.GetEliminate());
 		Engine.Run(1);
-		GameObject gone = Children("Game/JourneyMode/JourneyGame/AnswersParent").Single(a => !a.collider.enabled);
+		GameObject gone = Run.Children("Game/JourneyMode/JourneyGame/AnswersParent").Single(a => !a.collider.enabled);
 		Assert.Equal(0, gone.GetComponent<Answer>().CorrectAnswer);
 		Assert.True(gone.transform.localPosition.x >= 800);
 		Assert.Contains("can't be tapped", Host.Execute("tap " + gone.name));
@@ -214,7 +212,7 @@ public class JourneyTests
 		DatabaseGetter.unlockLevel(10); // as if levels 2-9 were played
 		Run.Tap("ContinueButton");
 		Assert.Equal(0f, Journey.Score);
-		Assert.Equal(10, Children("Game/JourneyMode/JourneyLevels/LevelsParent").Length);
+		Assert.Equal(10, Run.Children("Game/JourneyMode/JourneyLevels/LevelsParent").Length);
 		Assert.Equal("Star1 Star2 Star3", Active("Game/JourneyMode/JourneyLevels/LevelsParent/#1/Stars"));
 		Assert.Equal("LevelNumber Stars Highlight", Active("Game/JourneyMode/JourneyLevels/LevelsParent/#2"));
 		Assert.Equal(score.ToString(), Journey.JourneyScoreLabel.GetComponent<UILabel>().text);

@@ -7,9 +7,7 @@ public class PracticeTests
 {
 	static string Text(GameObject go) { return go.GetComponent<HAMArabicText>().text; }
 
-	static GameObject[] Children(string path) { return Host.Find(path).transform.Cast<Transform>().Select(t => t.gameObject).ToArray(); }
-
-	static GameObject[] Answers() { return Children("Game/PracticeMode/PracticeGame/AnswersParent"); }
+	static GameObject[] Answers() { return Run.Children("Game/PracticeMode/PracticeGame/AnswersParent"); }
 
 	static string Sprites() { return string.Join(" ", Answers().Select(a => a.GetComponent<Answer>().CorrectAnswer + ":" + a.GetComponent<UISprite>().spriteName)); }
 
@@ -21,7 +19,7 @@ public class PracticeTests
 		Assert.Equal(6, Host.Find("Game/PracticeMode/ThemesParent").transform.childCount);
 		int theme = Host.Find("علوم").GetComponent<ThemeButton>().ThemeId;
 		Run.Tap("علوم");
-		GameObject[] shown = Children("Game/PracticeMode/PracticeGame/QuestionPartsParent");
+		GameObject[] shown = Run.Children("Game/PracticeMode/PracticeGame/QuestionPartsParent");
 		string[] parts = shown.Select(Text).ToArray();
 		Assert.Equal(2, parts.Length);
 		XxTeaHelper xxtea = new XxTeaHelper();
@@ -34,7 +32,7 @@ public class PracticeTests
 		Assert.DoesNotContain("False", Sprites());
 		Engine.Run(2);
 		Assert.DoesNotContain("Correct", Sprites());
-		Assert.Equal(2, Children("Game/PracticeMode/PracticeGame/QuestionPartsParent").Except(shown).Count());
+		Assert.Equal(2, Run.Children("Game/PracticeMode/PracticeGame/QuestionPartsParent").Except(shown).Count());
 
 		GameObject wrong = Answers().First(a => a.GetComponent<Answer>().CorrectAnswer == 0);
 		Run.Tap(wrong.name);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Microsoft.Data.Sqlite;
 using UnityEngine;
 using Xunit;
@@ -47,6 +48,12 @@ static class Run
 	{
 		GameObject go = Host.Find(path);
 		return go != null && go.activeInHierarchy;
+	}
+
+	/// <summary>The children of the object at the path, in order.</summary>
+	public static GameObject[] Children(string path)
+	{
+		return Host.Find(path).transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
 	}
 
 	/// <summary>What the action prints on standard output and standard error.</summary>
