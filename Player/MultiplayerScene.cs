@@ -29,9 +29,8 @@ public static partial class Scenes
 		multiplayer.GamesScrollGrid.AddComponent<UIGrid>();
 		GamesListPopulator games = multiplayer.GameScroll.AddComponent<GamesListPopulator>();
 		games.mPlayer = multiplayer;
-		games.GameItem = Engine.Prefab(new GameObject("GameItem"));
+		games.GameItem = Engine.Prefab(Button("GameItem", null, null, null, null, "GameRow"));
 		games.GameItem.AddComponent<MultiplayerGame>();
-		games.GameItem.AddComponent<UISprite>().spriteName = "GameRow";
 		Label("Name", games.GameItem, "", true);
 		Label("Score", games.GameItem, "");
 
@@ -74,19 +73,62 @@ public static partial class Scenes
 		Label("Title", menu.MultiplayerScoreScene, "النتيجة", true);
 		gameplay.mpScore.ResultLabel = multiplayer.resultTest = Label("ResultLabel", menu.MultiplayerScoreScene, "", true).gameObject;
 
-		// Placeholders for the friends issue: details, challenge-friends list, challenge message.
-		menu.MultiplayerGameDetail = multiplayer.GameDetails = Obj("MultiplayerGameDetail", menu.Multiplayer, false);
-		menu.MultiplayerChallengeFriends = Obj("MultiplayerChallengeFriends", menu.Multiplayer, false);
-		multiplayer.FriendsScroll = Obj("HAMFriendsScroll", menu.MultiplayerChallengeFriends);
-		multiplayer.FriendsScroll.AddComponent<HamFriends>();
-		Obj("Table", multiplayer.FriendsScroll);
-		menu.ChallengeMessage = Obj("ChallengeMessage", game, false);
+		// The holders of the friends' scripts, and the messages they show.
+		AddFriend addFriend = Obj("AddFriend").AddComponent<AddFriend>();
+		addFriend.Multiplayer = menu.Multiplayer;
+		addFriend.AddFriendMessage = Popup("AddFriendMessage", game, "");
+		addFriend.AddFriendErrorMessage = Popup("AddFriendErrorMessage", game, "أنتما صديقان بالفعل");
+		ChallengeFriend challenge = Obj("ChallengeFriend").AddComponent<ChallengeFriend>();
+		GetChallengeGame getChallenge = Obj("GetChallengeGame").AddComponent<GetChallengeGame>();
+		games.getChallengeGame = getChallenge;
+		menu.ChallengeMessage = getChallenge.ChallengeMessage = ChallengeMessage("ChallengeMessage", game, getChallenge.gameObject);
+		challenge.mGameplay = getChallenge.mGameplay = gameplay;
+		challenge.mMenu = getChallenge.mMenu = menu;
+		challenge.BackButton = getChallenge.BackButton = menu.BackButton;
+		challenge.GamePage = getChallenge.GamePage = multiplayer.GamePage;
+		challenge.mpScore = gameplay.mpScore;
 
-		// The push plugin's receiver; its Start loads the match question pool.
+		// The game details page, and the add-friend button of the score scene.
+		menu.MultiplayerGameDetail = multiplayer.GameDetails = addFriend.GameDetails = Page("MultiplayerGameDetail", menu.Multiplayer, "تفاصيل المباراة");
+		MultiplayerGameDetails details = menu.MultiplayerGameDetail.AddComponent<MultiplayerGameDetails>();
+		foreach (string player in new[] { "Player1", "Player2" })
+		{
+			GameObject p = Obj(player, menu.MultiplayerGameDetail);
+			Label("Name", p, "", true);
+			Label("Score", p, "0");
+		}
+		details.AddFriendButton = Button("AddFriendButton", Obj("Buttons", menu.MultiplayerGameDetail), addFriend.gameObject, "Add", "أضف صديقاً");
+		Button("AddFriendButton", menu.MultiplayerScoreScene, addFriend.gameObject, "AddScoreScene", "أضف صديقاً");
+
+		// The challenge-friends page: one FriendItem row a friend, its button challenges them.
+		menu.MultiplayerChallengeFriends = challenge.ChallengeFriends = getChallenge.ChallengeFriends = Page("MultiplayerChallengeFriends", menu.Multiplayer, "تحد أصدقاءك");
+		multiplayer.FriendsScroll = Obj("HAMFriendsScroll", menu.MultiplayerChallengeFriends);
+		HamFriends friends = multiplayer.FriendsScroll.AddComponent<HamFriends>();
+		friends.challengeFriend = challenge;
+		Obj("Table", multiplayer.FriendsScroll);
+		friends.FriendItem = Engine.Prefab(Sprite("FriendItem", null, "FriendRow").gameObject);
+		friends.FriendItem.AddComponent<MultiplayerHAMFriend>();
+		Label("Name", friends.FriendItem, "", true);
+		Button("ChallengeButton", friends.FriendItem, null, "SendChallengeFriend", "تحدّ");
+
+		// The push plugin's receiver, with a challenge message of its own; its Start loads the match question pool.
 		PushNotificationManagerAndroid push = Obj("PushNotificationManager").AddComponent<PushNotificationManagerAndroid>();
-		push.ChallengeMessage = menu.ChallengeMessage;
+		push.ChallengeMessage = ChallengeMessage("PushChallengeMessage", game, push.gameObject);
 		push.mGameplay = gameplay;
 		push.mMenu = menu;
 		push.BackButton = menu.BackButton;
+	}
+
+	/// <summary>A friend's challenge: the challenger's name, and accept and reject buttons that also close it.</summary>
+	static GameObject ChallengeMessage(string name, GameObject parent, GameObject target)
+	{
+		GameObject message = Obj(name, parent, false);
+		message.AddComponent<ChallengeMessage>();
+		Label("Text", message, "يتحداك", true);
+		Label("Name", message, "", true);
+		GameObject buttons = Obj("Buttons", message);
+		Closes(Button("AcceptButton", buttons, target, "StartChallengeAccept", "اقبل"), message);
+		Closes(Button("RejectButton", buttons, target, "StartChallengeReject", "ارفض"), message);
+		return message;
 	}
 }

@@ -86,6 +86,13 @@ public static class Host
 				Engine.Broadcast("OnApplicationPause", parts[0] == "pause");
 				Engine.Step();
 				return "";
+			case "push":
+				// The push plugin's part: it hands a challenge's game record, or an add-friend text, to the objects that take it.
+				string[] push = arg.Split(new[] { ' ' }, 2);
+				if (push[0] != "challenge" && push[0] != "friend") return "push challenge PAYLOAD or push friend TEXT\n";
+				Engine.Broadcast(push[0] == "challenge" ? "GetChallengeInfo" : "GetAddFriendPushNotification", push.Length > 1 ? push[1] : "");
+				Engine.Step();
+				return "";
 			default: return "unknown command: " + parts[0] + "\n";
 		}
 	}

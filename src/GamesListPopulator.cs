@@ -3,13 +3,16 @@ using System.Collections;
 
 /// <summary>
 /// Fills the multiplayer games list (its Grid child) with one row a game the server has for the
-/// signed-in player: the opponent's name and the scores, the player's first.
+/// signed-in player: the opponent's name and the scores, the player's first. A tap on a row opens
+/// the game's details, or the challenge message for a friend's challenge.
 /// </summary>
 public class GamesListPopulator : MonoBehaviour {
 
 	public GameObject GameItem;
 
 	public Multiplayer mPlayer;
+
+	public GetChallengeGame getChallengeGame;
 
 	private string url = "http://game-server.example/ham/";
 
@@ -21,6 +24,12 @@ public class GamesListPopulator : MonoBehaviour {
 		encryptedUserText = encryptedUserText.Replace("+", "-");
 		encryptedUserText = encryptedUserText.Replace("/", "_");
 		StartCoroutine("GetGames", encryptedUserText);
+	}
+
+	private void ShowDetails(GameObject row)
+	{
+		mPlayer.GameDetails.GetComponent<MultiplayerGameDetails>().Fill(row.GetComponent<MultiplayerGame>());
+		mPlayer.mMenu.MultiplayerGameDetailsCall();
 	}
 
 	/// <summary>
@@ -44,14 +53,19 @@ public class GamesListPopulator : MonoBehaviour {
 				game.GameId = int.Parse(g[1]);
 				game.GameP1Name = g[2];
 				game.GameP1 = g[3];
+				game.GameP2 = g[5];
+				game.GameP2Name = g[5] == "bot" ? mPlayer.BOTNames[int.Parse(g[4])] : g[4];
 				game.questions = g[6];
+				game.Score1 = int.Parse(g[7]);
+				game.Score2 = int.Parse(g[8]);
 				game.dateCreated = g[11];
 
 				bool isPlayer1 = g[3] == FB.UserId;
-				string opponentName = isPlayer1 ? g[4] : g[2];
-				if ((isPlayer1 ? g[5] : g[3]) == "bot") {
-					opponentName = mPlayer.BOTNames[int.Parse(opponentName)];
-				}
+				string opponentName = isPlayer1 ? game.GameP2Name : g[2];
+				// A friend's challenge still waiting for this player opens its message; any other game its details.
+				bool challenge = !isPlayer1 && g[9] == "0";
+				go.GetComponent<UIButtonMessage>().target = challenge ? getChallengeGame.gameObject : gameObject;
+				go.GetComponent<UIButtonMessage>().functionName = challenge ? "StartChallenge" : "ShowDetails";
 				go.transform.FindChild("Name").gameObject.GetComponent<HAMArabicText>().text = opponentName;
 				go.transform.FindChild("Name").gameObject.GetComponent<HAMArabicText>().ConvertText();
 				go.transform.FindChild("Score").gameObject.GetComponent<UILabel>().text = isPlayer1 ? g[7] + " - " + g[8] : g[8] + " - " + g[7];

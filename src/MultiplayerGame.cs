@@ -11,6 +11,14 @@ public class MultiplayerGame : MonoBehaviour {
 
 	public string GameP1Name;
 
+	public string GameP2;
+
+	public string GameP2Name;
+
+	public int Score1;
+
+	public int Score2;
+
 	public string dateCreated;
 
 	public string questions;

@@ -15,7 +15,7 @@ public class MultiplayerScoreScene : MonoBehaviour {
 
 	/// <summary>
 	/// Win, loss or draw with both scores once the opponent has played, else that the opponent has
-	/// not played yet.
+	/// not played yet. A player opponent can be added as a friend.
 	/// </summary>
 	public void ShowResult(int score, int opponentScore, bool opponentPlayed)
 	{
@@ -25,5 +25,6 @@ public class MultiplayerScoreScene : MonoBehaviour {
 		}
 		ResultLabel.GetComponent<HAMArabicText>().text = result;
 		ResultLabel.GetComponent<HAMArabicText>().ConvertText();
+		transform.FindChild("AddFriendButton").gameObject.SetActive(Player2FbId != "bot");
 	}
 }
