@@ -112,6 +112,7 @@ public class ChallengeFriend : MonoBehaviour {
                     mMenu.MessageCenter.transform.FindChild("Text").gameObject.GetComponent<HAMArabicText>().text = "لديك مباراة قائمة مع هذا اللاعب";
                     mMenu.MessageCenter.transform.FindChild("Text").gameObject.GetComponent<HAMArabicText>().ConvertText();
                     mMenu.MessageCenter.SetActive(true);
+                    LoaderController.TurnOffLoader(this.gameObject);
                     break;
 
                 default:
