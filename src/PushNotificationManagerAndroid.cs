@@ -39,7 +39,7 @@ public class PushNotificationManagerAndroid : MonoBehaviour
 	/// Parses a comma-separated challenge payload. Field 0 is skipped; fields 1 to 11 are game id,
 	/// player 1 name and id, player 2 name and id, the question list, two scores, active and
 	/// finished flags, and the creation date. Fewer than 12 fields or a non-integer numeric field
-	/// throws.
+	/// throws. The challenge message then offers the game with the challenger's name.
 	/// </summary>
 	public void GetChallengeInfo (string s)
 	{
@@ -58,6 +58,9 @@ public class PushNotificationManagerAndroid : MonoBehaviour
 		isActive = int.Parse (GameInfo [9]);
 		isFinished = int.Parse (GameInfo [10]);
 		DateCreated = GameInfo [11];
+		ChallengeMessage.transform.FindChild ("Name").gameObject.GetComponent<HAMArabicText> ().text = P1Name;
+		ChallengeMessage.transform.FindChild ("Name").gameObject.GetComponent<HAMArabicText> ().ConvertText ();
+		ChallengeMessage.SetActive (true);
 	}
 
 	void StartChallengeAccept (GameObject go)
