@@ -126,7 +126,7 @@ public class MainMenu : MonoBehaviour
 
     /// <summary>
     /// Asks the game server for the signed-in player's user id (the same one for the same Facebook
-    /// id) and keeps it, for the friends, challenges and pushes.
+    /// id) and keeps it, for the friends, challenges and pushes; then counts the friends' challenges.
     /// </summary>
     IEnumerator AddUser(string s)
     {
@@ -139,6 +139,7 @@ public class MainMenu : MonoBehaviour
             GameManager.instance.DBUserID = int.Parse(data_post.text.Trim('\n'));
             PlayerPrefs.SetInt("DBUserID", GameManager.instance.DBUserID);
             PlayerPrefs.Save();
+            gameObject.GetComponent<FriendsChallenges>().GetMyChallenges();
         }
         else
         {
