@@ -37,7 +37,8 @@ public class GameServer
 	readonly List<User> users = new List<User>();
 	readonly List<Game> games = new List<Game>();
 	readonly HashSet<string> friends = new HashSet<string>();
-	readonly List<string> pushes = new List<string>();
+	/// <summary>Every push sent, as "to FBid: payload": a challenge's game record, or an add-friend text.</summary>
+	public readonly List<string> Pushes = new List<string>();
 	readonly XxTeaHelper enc = new XxTeaHelper();
 	readonly SqliteConnection database = new SqliteConnection("Data Source=:memory:");
 	readonly HttpListener listener = new HttpListener();
@@ -145,7 +146,7 @@ public class GameServer
 					return (friends.Add(Pair(f[0], f[1])) ? "0," : "1,") + f[0] + "," + f[1];
 				case "pushaddfriend": // friendFB~DBUserID -> toFB,fromName
 					string from = users.Where(u => u.Id.ToString() == f[1]).Select(u => u.Name).FirstOrDefault() ?? "";
-					pushes.Add("add friend to " + f[0] + " from " + from);
+					Pushes.Add(f[0] + ": " + from + " أضافك صديقاً");
 					return f[0] + "," + from;
 				case "challengefriend": // Username~FBid~friendName~friendFB~DBUserID
 					if (games.Any(g => !g.Finished && (g.P1 == f[1] && g.P2 == f[3] || g.P1 == f[3] && g.P2 == f[1]))) return "2";
@@ -155,9 +156,9 @@ public class GameServer
 					game.Challenge = true;
 					return string.Join(",", "1", game.Questions, game.Date, game.Id);
 				case "simplepush":
-				case "sendpush": // friendFB~gameId~DBUserID
-					pushes.Add(endpoint + " to " + f[0] + ": game " + f[1] + " from user " + f[2]);
-					return "1";
+				case "sendpush": // friendFB~gameId~DBUserID -> the push, with the game record
+					Pushes.Add(f[0] + ": " + Find(f[1]).Record());
+					return Pushes.Last();
 				case "gamesfriendrequest": // DBUserID -> the challenges waiting for the caller
 					string fb = FacebookId(f[0]);
 					return string.Concat(games.Where(g => g.Challenge && !g.Active && g.P2 == fb).Select(g => g.Record() + "~"));
