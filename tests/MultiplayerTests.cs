@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>J11 and J12's games list, through the game server stand-in on a free loopback port; the other player is the test's own requests.</summary>
-public class MultiplayerTests : IDisposable
+public partial class MultiplayerTests : IDisposable
 {
 	readonly server::GameServer server;
 
@@ -88,7 +88,7 @@ public class MultiplayerTests : IDisposable
 		int score = Gameplay.botScore + 1;
 		Play(score);
 		Assert.True(Run.Shown("MultiplayerScoreScene") && Run.Shown("BackButton"));
-		Assert.False(Run.Shown("MultiplayerInGame"));
+		Assert.False(Run.Shown("MultiplayerInGame") || Run.Shown("Game/Multiplayer/MultiplayerScoreScene/AddFriendButton"));
 		Assert.Equal("فزت " + score + " - " + Gameplay.botScore, Text("MultiplayerScoreScene/ResultLabel"));
 		Assert.Equal(new[] { score.ToString(), Gameplay.botScore.ToString(), "1", "1" }, server.Answer("getgames", "1001").Split(',')[7..11]);
 		Assert.Equal(0, Gameplay.currentQuestion);
@@ -178,6 +178,9 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal("4 - 7", grid.GetChild(1).FindChild("Score").GetComponent<UILabel>().text);
 		MultiplayerGame row = grid.GetChild(1).GetComponent<MultiplayerGame>();
 		Assert.Equal(new[] { game[1], "2002", "Ali", game[4], game[5] }, new[] { row.GameId.ToString(), row.GameP1, row.GameP1Name, row.questions, row.dateCreated });
+		Run.Tap("Game/Multiplayer/MultiplayerGames/InfiniteScroller/Grid/#1");
+		Assert.Equal(Part<Multiplayer>("").BOTNames[3], Text("MultiplayerGameDetail/Player2/Name"));
+		Assert.False(Run.Shown("AddFriendButton"));
 	}
 
 	[Fact]
