@@ -667,7 +667,7 @@ public class MainMenu : MonoBehaviour
         BackButton.gameObject.SetActive(true);
     }
 
-    delegate void LoadPictureCallback(Texture texture);
+    public delegate void LoadPictureCallback(Texture texture);
 
     IEnumerator LoadPictureEnumerator(string url, LoadPictureCallback callback)
     {
@@ -679,7 +679,7 @@ public class MainMenu : MonoBehaviour
         callback(www.texture);
     }
 
-    void LoadPicture(string url, LoadPictureCallback callback)
+    public void LoadPicture(string url, LoadPictureCallback callback)
     {
         FB.API(
             url,

@@ -181,22 +181,11 @@ public class MultiplayerGameplay : MonoBehaviour {
 		if (isBOT) {
 			player2TextureInGame.mainTexture = mPlayer.BOTThumbs[botIdInGame];
 		} else {
-			FB.API(Util.GetPictureURL(Player2FacebookId, 128, 128), Facebook.HttpMethod.GET, delegate(FBResult result) {
-				if (result.Error != null) {
-					Util.LogError(result.Error);
-					return;
+			mPlayer.mMenu.LoadPicture(Util.GetPictureURL(Player2FacebookId, 128, 128), delegate(Texture texture) {
+				if (texture != null) {
+					player2TextureInGame.mainTexture = texture;
 				}
-				StartCoroutine(LoadPicture(Util.DeserializePictureURLString(result.Text)));
 			});
-		}
-	}
-
-	private IEnumerator LoadPicture(string pictureUrl)
-	{
-		WWW www = new WWW(pictureUrl);
-		yield return www;
-		if (www.texture != null) {
-			player2TextureInGame.mainTexture = www.texture;
 		}
 	}
 }
