@@ -9,9 +9,9 @@ public partial class MultiplayerTests
 	const string Grid = "Game/Multiplayer/MultiplayerGames/InfiniteScroller/Grid";
 
 	/// <summary>A new run on the menu, signed in as the Facebook user, with a moment for the server's replies.</summary>
-	static void OnMenu(string user)
+	static void OnMenu(string user, string data = null)
 	{
-		Run.ToMenu();
+		Run.ToMenu(data);
 		Environment.SetEnvironmentVariable("HAM_FB_USER", user);
 		Run.Tap("EnterButton", "FacebookSignin");
 		Engine.Run(0.5f);

@@ -31,9 +31,8 @@ public partial class MultiplayerTests : IDisposable
 	/// <summary>A new run, signed in as the Facebook user, on the multiplayer page.</summary>
 	static void SignedIn(string user, string data = null)
 	{
-		Run.ToMenu(data);
-		Environment.SetEnvironmentVariable("HAM_FB_USER", user);
-		Run.Tap("EnterButton", "FacebookSignin", "PlayButton", "MultiplayerButton");
+		OnMenu(user, data);
+		Run.Tap("PlayButton", "MultiplayerButton");
 	}
 
 	static T Part<T>(string path) where T : class
