@@ -1244,29 +1244,32 @@ public class JourneyMode : MonoBehaviour {
 		if (mMenu.QuestionsScience.Count > 0) {
 			Debug.Log("Science Available Questions : "+mMenu.QuestionsScience.Count);
 		}
-		// If any of the six theme pools holds five or fewer questions, all answered flags are
-		// reset, the pools are reloaded, and the pick is retried. The check looks at every theme,
-		// not just the one being played.
-		if (mMenu.QuestionsHistory.Count <= 5 || mMenu.QuestionsLiterature.Count <=5 || mMenu.QuestionsSports.Count <=5 || mMenu.QuestionsArts.Count <=5 || mMenu.QuestionsGeo.Count <=5 || mMenu.QuestionsScience.Count <=5) 
+		// Only questions that match the difficulty and have answered == 0 are candidates.
+		List<QuestionInfo> newLevelQuestions = new List<QuestionInfo> ();
+		for (int i = 0; i < themeList.Count; i++) {
+			if(themeList[i].difficulty == difficulty)
+			{
+				if(themeList[i].answered == 0)
+					newLevelQuestions.Add(themeList[i]);
+			}
+		}
+		// The draw below needs a candidate whose index is not one of the last missed ones.
+		bool drawable = false;
+		for (int i = 0; i < newLevelQuestions.Count; i++)
+			drawable = drawable || (i != firstWrongId && i != secondWrongId);
+
+		// If any of the six theme pools holds five or fewer questions, or the theme has no
+		// candidate to draw, all answered flags are reset, the pools are reloaded, and the pick
+		// is retried from the reloaded pool of the current theme.
+		if (mMenu.QuestionsHistory.Count <= 5 || mMenu.QuestionsLiterature.Count <=5 || mMenu.QuestionsSports.Count <=5 || mMenu.QuestionsArts.Count <=5 || mMenu.QuestionsGeo.Count <=5 || mMenu.QuestionsScience.Count <=5 || !drawable) 
 		{
 			Debug.Log("We Need to Restart the Database");
 			DatabaseGetter.updateQuestionsAnswered();
 			mMenu.ResetQuestions();
-			GetNewQuestion(themeList, difficulty);
+			GetNewQuestion(new List<QuestionInfo>[] { mMenu.QuestionsHistory, mMenu.QuestionsGeo, mMenu.QuestionsScience, mMenu.QuestionsArts, mMenu.QuestionsSports, mMenu.QuestionsLiterature } [CurrentTheme - 1], difficulty);
 		}
 		else
 		{
-			// Only questions that match the difficulty and have answered == 0 are candidates. At
-			// least one must exist, because Random.Range below indexes into this list.
-			List<QuestionInfo> newLevelQuestions = new List<QuestionInfo> ();
-			for (int i = 0; i < themeList.Count; i++) {
-				if(themeList[i].difficulty == difficulty)
-				{
-					if(themeList[i].answered == 0)
-						newLevelQuestions.Add(themeList[i]);
-				}
-			}
-			
 			// The integer Random.Range excludes its upper bound, so the result is a valid index
 			// from 0 to Count−1.
 			currentRandomQuestion = Random.Range (0, newLevelQuestions.Count);
