@@ -20,9 +20,9 @@ public class JourneyTests
 	static string Db { get { return Application.persistentDataPath + "/HAM.db"; } }
 
 	/// <summary>A first run up to the map of the level (unlocked first, as if the ones before were played).</summary>
-	static void ToLevel(int level)
+	static void ToLevel(int level, string data = null)
 	{
-		Run.ToMenu();
+		Run.ToMenu(data);
 		DatabaseGetter.unlockLevel(level);
 		Run.Tap("EnterButton", "PlayButton", "JourneyButton", "Game/JourneyMode/WorldsParent/#1", "Game/JourneyMode/JourneyLevels/LevelsParent/#" + level);
 	}
@@ -243,5 +243,36 @@ public class JourneyTests
 		Assert.Equal(3L, Run.Sql(Db, "SELECT Stars FROM Levels WHERE id = 7"));
 		Assert.Equal(1L, Run.Sql(Db, "SELECT Unlocked FROM Levels WHERE id = 8"));
 		Assert.Equal(0L, Run.Sql(Db, "SELECT Unlocked FROM Worlds WHERE id = 2"));
+	}
+
+	/// <summary>The first question of level 1 in a second run, after the first run's questions that the condition picks were marked answered.</summary>
+	static void FirstQuestionWithAnswered(string condition)
+	{
+		string data = Run.NewFolder();
+		Run.ToMenu(data);
+		Run.Sql(Db, "UPDATE Questions SET answered = 1 WHERE " + condition);
+		ToLevel(1, data);
+		Open(Map.Questions[0]);
+	}
+
+	[Fact]
+	public void AThemeRunningLowIsRefilledAndTheDrawComesFromTheRefilledPool()
+	{
+		FirstQuestionWithAnswered("difficulty < 3");
+		Assert.NotEqual("", Journey.QuestionLabel.GetComponent<HAMArabicText>().text);
+		Assert.Equal(90, Pools.Count());
+	}
+
+	[Fact]
+	public void AMissOnTheLastEasyQuestionOfAThemeRefillsInsteadOfDrawingItAgainForever()
+	{
+		FirstQuestionWithAnswered("difficulty = 1 AND id NOT IN (SELECT MIN(id) FROM Questions WHERE difficulty = 1 GROUP BY themeid)");
+		Assert.Equal(66, Pools.Count());
+		string question = Journey.QuestionLabel.GetComponent<HAMArabicText>().text;
+		Run.Tap(Answer(0).name);
+		Engine.Run(1.5f);
+		Assert.NotEqual(question, Journey.QuestionLabel.GetComponent<HAMArabicText>().text);
+		Assert.NotEqual("", Journey.QuestionLabel.GetComponent<HAMArabicText>().text);
+		Assert.Equal(90, Pools.Count());
 	}
 }
