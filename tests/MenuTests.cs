@@ -95,6 +95,7 @@ public class MenuTests
 		Environment.SetEnvironmentVariable("HAM_FB_USER", "1001,Sara");
 		try { Run.Tap("EnterButton", "FacebookSignin"); }
 		finally { Environment.SetEnvironmentVariable("HAM_FB_USER", null); }
+		Engine.Run(0.1f); // the Graph answers for the name and the picture
 		Assert.Equal("Sara", GameStateManager.Username);
 		Assert.Equal("Sara", Host.Find("ProfileName").GetComponent<UILabel>().text);
 		Assert.Equal("1001", Host.Find("Game/Menu/Profile").GetComponent<UITexture>().mainTexture.name);

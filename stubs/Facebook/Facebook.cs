@@ -1,4 +1,5 @@
-// Stand-in for the Facebook SDK for Unity: the user comes from HAM_FB_USER ("id,name"), Graph answers are made here.
+// Stand-in for the Facebook SDK for Unity: the user comes from HAM_FB_USER ("id,name"), Graph answers are made here
+// and, as the SDK's, reach their callback on the next frame.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,7 +47,7 @@ public static class FB {
 			result = new FBResult(ToJson(new { user_id = id, access_token = "stand-in-token-" + id }));
 			Console.Error.WriteLine("[facebook] login " + id);
 		}
-		if (callback != null) callback(result);
+		if (callback != null) UnityEngine.Engine.callbacks.Add(() => callback(result));
 	}
 
 	public static void Logout() {
@@ -59,7 +60,7 @@ public static class FB {
 	public static void API(string query, Facebook.HttpMethod method, FacebookDelegate callback, Dictionary<string, string> formData = null) {
 		FBResult result = Answer(query ?? "", method);
 		Console.Error.WriteLine("[facebook] api " + method + " " + query + (result.Error == null ? "" : " failed: " + result.Error));
-		if (callback != null) callback(result);
+		if (callback != null) UnityEngine.Engine.callbacks.Add(() => callback(result));
 	}
 
 	public static void AppRequest(string message, string title = "", FacebookDelegate callback = null) {
@@ -71,7 +72,7 @@ public static class FB {
 			result = new FBResult(null, "Not signed in.");
 			Console.Error.WriteLine("[facebook] app request failed: not signed in");
 		}
-		if (callback != null) callback(result);
+		if (callback != null) UnityEngine.Engine.callbacks.Add(() => callback(result));
 	}
 
 	// Knows /me and /{id}/picture (any query string); everything else is refused.

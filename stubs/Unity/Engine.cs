@@ -19,6 +19,8 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
+		// Plug-in callbacks (the Facebook SDK's answers), run on the next frame.
+		internal static readonly List<Action> callbacks = new List<Action>();
 		internal static string pendingLevel;
 		internal static bool inEndOfFrame;
 
@@ -31,7 +33,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject root in roots.ToList()) DestroyNow(root);
-			coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear();
+			coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); callbacks.Clear();
 			pendingLevel = null; QuitRequested = false; Input.escape = false;
 			Time.time = 0; Time.frameCount = 0;
 			PlayerPrefs.Load();
@@ -72,6 +74,11 @@ namespace UnityEngine
 			Time.time = Time.frameCount * Time.deltaTime;
 			Resume(c => c.wait is WaitForFixedUpdate && c.frame <= Time.frameCount);
 			StartPending();
+			foreach (Action callback in callbacks.ToList())
+			{
+				callbacks.Remove(callback);
+				try { callback(); } catch (Exception e) { LogException(e); }
+			}
 			foreach (MonoBehaviour mb in Behaviours().ToList())
 			{
 				if (!mb.started || !mb.enabled || !mb.gameObject.activeInHierarchy) continue;
