@@ -71,6 +71,14 @@ public static partial class Scenes
 		reset.target = journey.WinScene;
 		reset.functionName = "ResetWin";
 		Button("HomeButton", journey.WinScene, jm, "HomeButton", "العوالم");
+		// The main-menu button also clears the level's map and resets the win scene, as Home does, before MainMenu leaves.
+		GameObject toMenu = Button("MainMenuButton", journey.WinScene, jm, "UnloadLevel", "القائمة الرئيسية");
+		UIButtonMessage resetToo = toMenu.AddComponent<UIButtonMessage>();
+		resetToo.target = journey.WinScene;
+		resetToo.functionName = "ResetWin";
+		UIButtonMessage leave = toMenu.AddComponent<UIButtonMessage>();
+		leave.target = game;
+		leave.functionName = "MainMenuFromWinScene";
 
 		journey.LockedWorldMessage = Popup("LockedWorldMessage", jm, "هذا العالم مقفل، أنهِ العالم الذي قبله لتفتحه");
 		journey.PremiumWorldMessage = Popup("PremiumWorldMessage", jm, "هذا العالم يفتح بالمفتاح الذهبي");
