@@ -205,7 +205,7 @@ public class JourneyTests
 		PlayRight(5);
 		float score = Journey.Score;
 		Assert.True(Run.Shown("Game/JourneyMode/WinScene"));
-		Assert.Equal("Title Star1 Star2 Star3 Score ContinueButton HomeButton", Active("Game/JourneyMode/WinScene"));
+		Assert.Equal("Title Star1 Star2 Star3 Score ContinueButton HomeButton MainMenuButton", Active("Game/JourneyMode/WinScene"));
 		Assert.Equal(score.ToString(), Host.Find("Game/JourneyMode/WinScene/Score").GetComponent<UILabel>().text);
 		Assert.Equal((long)score, Run.Sql(Db, "SELECT Score FROM Levels WHERE id = 1"));
 		Assert.Equal(3L, Run.Sql(Db, "SELECT Stars FROM Levels WHERE id = 1"));
@@ -226,6 +226,14 @@ public class JourneyTests
 		Run.Tap("Game/JourneyMode/JourneyLevels/LevelsParent/#1", "SkipLevelButton", "HomeButton");
 		Assert.True(Run.Shown("Game/JourneyMode/WorldsParent"));
 		Assert.False(Run.Shown("Game/JourneyMode/WinScene") || Run.Shown("Game/JourneyMode/JourneyLevels"));
+
+		Run.Tap("Game/JourneyMode/WorldsParent/#1", "Game/JourneyMode/JourneyLevels/LevelsParent/#2", "SkipLevelButton", "MainMenuButton");
+		Assert.True(Run.Shown("Game/Menu"));
+		Assert.False(Run.Shown("Game/JourneyMode"));
+		Assert.Null(Host.Find("Game/JourneyMode/JourneyQuestions/Questions"));
+		Assert.Equal(0f, Journey.Score);
+		Run.Tap("PlayButton", "JourneyButton");
+		Assert.Equal(3, Run.Children("Game/JourneyMode/WorldsParent").Length);
 	}
 
 	[Fact]
