@@ -33,6 +33,10 @@ public static partial class Scenes
 		games.GameItem.AddComponent<MultiplayerGame>();
 		Label("Name", games.GameItem, "", true);
 		Label("Score", games.GameItem, "");
+		// Find game and Challenge friends close on a choice; this button opens them again.
+		UIButtonActivate opens = Sprite("NewGameButton", menu.MultiplayerGames, "Button").gameObject.AddComponent<UIButtonActivate>();
+		opens.target = multiplayer.GamePage;
+		Label("Label", opens.gameObject, "مباراة جديدة", true);
 
 		// The in-game object and the AnswerItem prefab of its answers.
 		menu.MultiplayerInGameObject = Obj("MultiplayerInGame", menu.Multiplayer, false);
