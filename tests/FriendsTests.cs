@@ -72,8 +72,7 @@ public partial class MultiplayerTests
 	{
 		server.Answer("adduser", "Ali", "2002");
 		server.Answer("addfriend", "1001", "2002");
-		string sara = Run.NewFolder();
-		SignedIn("1001,Sara", sara);
+		SignedIn("1001,Sara");
 		Run.Tap("ChallengeButton");
 		Assert.False(Run.Shown("Loader/LoaderParent") || Run.Shown("GamePage"));
 		GameObject[] rows = Run.Children("Game/Multiplayer/MultiplayerChallengeFriends/HAMFriendsScroll/Table");
@@ -92,8 +91,7 @@ public partial class MultiplayerTests
 		Assert.Equal("لم يلعب منافسك بعد", Text("MultiplayerScoreScene/ResultLabel"));
 		Assert.Equal("10", server.Answer("getgames", "2002").Split(',')[7]);
 
-		SignedIn("1001,Sara", sara);
-		Run.Tap("ChallengeButton", "Game/Multiplayer/MultiplayerChallengeFriends/HAMFriendsScroll/Table/#1/ChallengeButton");
+		Run.Tap("BackButton", "NewGameButton", "ChallengeButton", "Game/Multiplayer/MultiplayerChallengeFriends/HAMFriendsScroll/Table/#1/ChallengeButton");
 		Engine.Run(0.2f);
 		Assert.True(Run.Shown("Game/MessageCenter"));
 		Assert.Equal("لديك مباراة قائمة مع هذا اللاعب", Host.Find("Game/MessageCenter/Text").GetComponent<HAMArabicText>().text);

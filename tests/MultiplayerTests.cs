@@ -92,6 +92,10 @@ public partial class MultiplayerTests : IDisposable
 		Assert.Equal(new[] { score.ToString(), Gameplay.botScore.ToString(), "1", "1" }, server.Answer("getgames", "1001").Split(',')[7..11]);
 		Assert.Equal(0, Gameplay.currentQuestion);
 		Assert.Equal("0", Gameplay.ScoreLabel.text);
+
+		Run.Tap("BackButton", "NewGameButton", "FindGameButton");
+		Engine.Run(0.2f);
+		Assert.True(Run.Shown("SearchingForOpponent"));
 	}
 
 	[Fact]
