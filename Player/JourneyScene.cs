@@ -56,6 +56,13 @@ public static partial class Scenes
 		Button("ExitButton", inGame, jm, "ExitButton", null, "exit");
 		journey.StoreInGame = Page("StoreInGame", inGame, "المتجر");
 		Button("CloseButton", journey.StoreInGame, jm, "CloseInGameStore", null, "close");
+		// Blank placeholder clips, named so that the log tells which sound played.
+		journey.CorrectSound = new AudioClip("correct");
+		journey.WrongSound = new AudioClip("wrong");
+		journey.QuestionShowSound = new AudioClip("question");
+		journey.FreezeSound = new AudioClip("freeze");
+		journey.eliminateSound = new AudioClip("eliminate");
+		journey.skipSound = new AudioClip("skip");
 		journey.MCamera = Obj("Camera");
 		journey.MCamera.AddComponent<CameraShake>();
 
@@ -148,6 +155,7 @@ public static partial class Scenes
 		QuestionsProgress progress = map.AddComponent<QuestionsProgress>();
 		map.AddComponent<UIScrollView>();
 		map.AddComponent<SpringPanel>();
+		AudioClip unlocked = new AudioClip("unlocked"), completed = new AudioClip("completed"), turnOff = new AudioClip("turn_off");
 		List<GameObject> previous = new List<GameObject>();
 		for (int row = 0; row < questions; row++)
 		{
@@ -159,6 +167,9 @@ public static partial class Scenes
 				QuestionItem item = node.AddComponent<QuestionItem>();
 				item.id = progress.Questions.Count + 1;
 				item.difficulty = 1 + 3 * row / questions;
+				item.UnlockedSound = unlocked;
+				item.CompletedSound = completed;
+				item.TurnOffSound = turnOff;
 				node.AddComponent<Animator>();
 				Sprite("DoubleScore", node, "double", false);
 				progress.Questions.Add(node);
