@@ -74,18 +74,12 @@ public static partial class Scenes
 		win.Star3 = Sprite("Star3", journey.WinScene, "star", false).gameObject;
 		win.ScoreLabel = Label("Score", journey.WinScene, "").gameObject;
 		// Leaving by Continue also resets the win scene, after JourneyMode has read Level10Finish.
-		UIButtonMessage reset = Button("ContinueButton", journey.WinScene, jm, "ContinueButton", "تابع").AddComponent<UIButtonMessage>();
-		reset.target = journey.WinScene;
-		reset.functionName = "ResetWin";
+		Sends(Button("ContinueButton", journey.WinScene, jm, "ContinueButton", "تابع"), journey.WinScene, "ResetWin");
 		Button("HomeButton", journey.WinScene, jm, "HomeButton", "العوالم");
 		// The main-menu button also clears the level's map and resets the win scene, as Home does, before MainMenu leaves.
 		GameObject toMenu = Button("MainMenuButton", journey.WinScene, jm, "UnloadLevel", "القائمة الرئيسية");
-		UIButtonMessage resetToo = toMenu.AddComponent<UIButtonMessage>();
-		resetToo.target = journey.WinScene;
-		resetToo.functionName = "ResetWin";
-		UIButtonMessage leave = toMenu.AddComponent<UIButtonMessage>();
-		leave.target = game;
-		leave.functionName = "MainMenuFromWinScene";
+		Sends(toMenu, journey.WinScene, "ResetWin");
+		Sends(toMenu, game, "MainMenuFromWinScene");
 
 		journey.LockedWorldMessage = Popup("LockedWorldMessage", jm, "هذا العالم مقفل، أنهِ العالم الذي قبله لتفتحه");
 		journey.PremiumWorldMessage = Popup("PremiumWorldMessage", jm, "هذا العالم يفتح بالمفتاح الذهبي");

@@ -63,12 +63,18 @@ public static partial class Scenes
 	/// <summary>A sprite that sends function to the target when tapped, with an optional label child.</summary>
 	static GameObject Button(string name, GameObject parent, GameObject target, string function, string text = null, string sprite = "Button", bool active = true)
 	{
-		GameObject go = Sprite(name, parent, sprite, active).gameObject;
-		UIButtonMessage message = go.AddComponent<UIButtonMessage>();
-		message.target = target;
-		message.functionName = function;
+		GameObject go = Sends(Sprite(name, parent, sprite, active).gameObject, target, function);
 		if (text != null) Label("Label", go, text, true);
 		return go;
+	}
+
+	/// <summary>Gives the button one more message: a tap also sends function to the target.</summary>
+	static GameObject Sends(GameObject button, GameObject target, string function)
+	{
+		UIButtonMessage message = button.AddComponent<UIButtonMessage>();
+		message.target = target;
+		message.functionName = function;
+		return button;
 	}
 
 	/// <summary>A button that turns the popup off when tapped.</summary>
