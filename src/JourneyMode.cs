@@ -311,13 +311,13 @@ public class JourneyMode : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Runs only once per question, guarded by AlreadyAnswered. FreezeTimer is set first, so the
-	/// countdown stops even if the answer is ignored.
+	/// Runs only once per question, guarded by AlreadyAnswered. FreezeTimer is set inside the
+	/// guard, so an ignored tap does not stop the countdown of a question still to be answered.
 	/// </summary>
 	private void CorrectAnswer(GameObject Button)
 	{
-		FreezeTimer = true;
 		if (!AlreadyAnswered) {
+			FreezeTimer = true;
 			// A correct answer clears the missed-question memory along with the miss count further
 			// down.
 			firstWrongId 	= -1;
@@ -499,8 +499,8 @@ public class JourneyMode : MonoBehaviour {
 	/// </summary>
 	private void FalseAnswer(GameObject Button)
 	{
-		FreezeTimer = true;
 		if (!AlreadyAnswered) {
+			FreezeTimer = true;
 			
 			if(GameManager.instance.GetVibrateSettings())
 			{

@@ -116,6 +116,7 @@ public class JourneyTests
 		Assert.True(Run.Shown("WrongBanner"));
 		Engine.Run(1.5f);
 		Assert.NotEqual(question, Journey.QuestionLabel.GetComponent<HAMArabicText>().text);
+		Run.Tap(Answer(1).name); // before the answers are in: ignored, and the timer still runs out
 		Engine.Run(24);
 		Assert.Equal("Wrong1 Wrong2", Active("Game/JourneyMode/JourneyGame/WrongIcons"));
 		Engine.Run(5);
