@@ -1371,6 +1371,7 @@ public class JourneyMode : MonoBehaviour {
 				SkipCounterLabel.text = SkipCounter.ToString();
 				EliminateCounterLabel.text = EliminateCounter.ToString();
 				NGUITools.PlaySound(QuestionShowSound);
+				AlreadyAnswered = true;
 				Invoke("CanAnswer",3.2f);
 				
 			}
