@@ -1469,7 +1469,9 @@ public class JourneyMode : MonoBehaviour {
 				FreezeTimer = true;
 				StartCoroutine("AnimateFreezeCooldown");
 				// Unfreeze at 10 s matches the cooldown animation below. Its fill drops by 0.1 per
-				// second, from 1 to 0, in 10 s.
+				// second, from 1 to 0, in 10 s. A pending Unfreeze of an earlier freeze is dropped
+				// first, so it cannot end this one early.
+				CancelInvoke("Unfreeze");
 				Invoke("Unfreeze",10f);
 			}
 		}

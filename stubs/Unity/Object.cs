@@ -237,5 +237,10 @@ namespace UnityEngine
 		{
 			Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, frame = Time.frameCount + 1 });
 		}
+
+		public void CancelInvoke(string methodName)
+		{
+			Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
+		}
 	}
 }
