@@ -45,7 +45,9 @@ public class DatabaseGetter {
 			SQLiteQuery qrySet= new SQLiteQuery(db, "SELECT * FROM Settings;");
 			
 			while( qrySet.Step() ) {	
-				return qrySet.GetInteger("Sound")==1;
+				bool sound = qrySet.GetInteger("Sound")==1;
+				qrySet.Release();
+				return sound;
 			}
 			qrySet.Release();
 		}
@@ -66,7 +68,9 @@ public class DatabaseGetter {
 			SQLiteQuery qrySet= new SQLiteQuery(db, "SELECT * FROM Settings;");
 			
 			while( qrySet.Step() ) {	
-				return qrySet.GetInteger("ControlType");
+				int controls = qrySet.GetInteger("ControlType");
+				qrySet.Release();
+				return controls;
 			}
 			qrySet.Release();
 		}
@@ -87,7 +91,9 @@ public class DatabaseGetter {
 			SQLiteQuery qrySet= new SQLiteQuery(db, "SELECT * FROM Settings;");
 			
 			while( qrySet.Step() ) {	
-				return qrySet.GetString("Language");
+				string language = qrySet.GetString("Language");
+				qrySet.Release();
+				return language;
 			}
 			qrySet.Release();
 		}
@@ -392,7 +398,8 @@ public class DatabaseGetter {
 			SQLiteDB db = getDBFile();
 			SQLiteQuery qrySet= new SQLiteQuery(db, "SELECT * FROM Achievements WHERE AchievementID='"+achievementID+"';");
 			
-			while( qrySet.Step() ) {	return qrySet.GetInteger("Unlocked");}
+			while( qrySet.Step() ) {	int unlocked = qrySet.GetInteger("Unlocked"); qrySet.Release(); return unlocked;}
+			qrySet.Release();
 		}
 		catch
 		{
@@ -411,7 +418,8 @@ public class DatabaseGetter {
 			SQLiteDB db = getDBFile();
 			SQLiteQuery qrySet= new SQLiteQuery(db, "SELECT * FROM Achievements WHERE AchievementID='"+achievementID+"';");
 			
-			while( qrySet.Step() ) {	return qrySet.GetString("AfterDescription");}
+			while( qrySet.Step() ) {	string text = qrySet.GetString("AfterDescription"); qrySet.Release(); return text;}
+			qrySet.Release();
 		}
 		catch
 		{
@@ -427,7 +435,8 @@ public class DatabaseGetter {
 			SQLiteDB db = getDBFile();
 			SQLiteQuery qrySet= new SQLiteQuery(db, "SELECT * FROM Achievements WHERE AchievementID='"+achievementID+"';");
 			
-			while( qrySet.Step() ) {	return qrySet.GetString("IconName");}
+			while( qrySet.Step() ) {	string icon = qrySet.GetString("IconName"); qrySet.Release(); return icon;}
+			qrySet.Release();
 		}
 		catch
 		{
@@ -443,7 +452,8 @@ public class DatabaseGetter {
 			SQLiteDB db = getDBFile();
 			SQLiteQuery qrySet= new SQLiteQuery(db, "SELECT * FROM Achievements WHERE AchievementID='"+achievementID+"';");
 			
-			while( qrySet.Step() ) {	return qrySet.GetString("GameCenterID");}
+			while( qrySet.Step() ) {	string gcid = qrySet.GetString("GameCenterID"); qrySet.Release(); return gcid;}
+			qrySet.Release();
 		}
 		catch
 		{
@@ -459,7 +469,8 @@ public class DatabaseGetter {
 			SQLiteDB db = getDBFile();
 			SQLiteQuery qrySet= new SQLiteQuery(db, "SELECT * FROM Achievements WHERE AchievementID='"+achievementID+"';");
 			
-			while( qrySet.Step() ) {	return qrySet.GetString("AndroidID");}
+			while( qrySet.Step() ) {	string androidId = qrySet.GetString("AndroidID"); qrySet.Release(); return androidId;}
+			qrySet.Release();
 		}
 		catch
 		{
@@ -529,7 +540,8 @@ public class DatabaseGetter {
 			SQLiteDB db = getDBFile();
 			SQLiteQuery qrySet= new SQLiteQuery(db, "SELECT * FROM Levels WHERE id='"+levelID+"';");
 			
-			while( qrySet.Step() ) {	return qrySet.GetInteger("Score");}
+			while( qrySet.Step() ) {	int score = qrySet.GetInteger("Score"); qrySet.Release(); return score;}
+			qrySet.Release();
 		}
 		catch
 		{
@@ -546,7 +558,8 @@ public class DatabaseGetter {
 			SQLiteDB db = getDBFile();
 			SQLiteQuery qrySet= new SQLiteQuery(db, "SELECT * FROM Levels WHERE id='"+levelID+"';");
 			
-			while( qrySet.Step() ) {	return qrySet.GetInteger("Stars");}
+			while( qrySet.Step() ) {	int stars = qrySet.GetInteger("Stars"); qrySet.Release(); return stars;}
+			qrySet.Release();
 		}
 		catch
 		{
@@ -700,7 +713,8 @@ public class DatabaseGetter {
 			SQLiteDB db = getDBFile();
 			SQLiteQuery qrySet= new SQLiteQuery(db, "SELECT * FROM Levels WHERE LevelID='"+levelID+"';");
 			
-			while( qrySet.Step() ) {	return qrySet.GetInteger("Unlocked");}
+			while( qrySet.Step() ) {	int unlocked = qrySet.GetInteger("Unlocked"); qrySet.Release(); return unlocked;}
+			qrySet.Release();
 		}
 		catch
 		{
@@ -720,7 +734,8 @@ public class DatabaseGetter {
 			SQLiteDB db = getDBFile();
 			SQLiteQuery qrySet= new SQLiteQuery(db, "SELECT * FROM Levels WHERE LevelID='"+levelID+"';");
 			
-			while( qrySet.Step() ) {	return qrySet.GetInteger("Stars");}
+			while( qrySet.Step() ) {	int stars = qrySet.GetInteger("Stars"); qrySet.Release(); return stars;}
+			qrySet.Release();
 		}
 		catch
 		{

@@ -113,6 +113,21 @@ public class DatabaseTests
 	}
 
 	[Fact]
+	public void EachLookupReleasesItsQuerySoTheDatabaseCanBeWrittenAfterIt()
+	{
+		string db = Application.persistentDataPath + "/HAM.db";
+		foreach (System.Func<object> lookup in new System.Func<object>[] {
+			() => DatabaseGetter.getSoundSettings(), () => DatabaseGetter.getControlsSettings(), () => DatabaseGetter.getLanguageSettings(),
+			() => DatabaseGetter.isAchievementUnlocked(2), () => DatabaseGetter.getAchievementTextByID(2), () => DatabaseGetter.getAchievementIconByID(2),
+			() => DatabaseGetter.getAchievementGCIDByID(2), () => DatabaseGetter.getAchievementAndroidIDByID(2), () => DatabaseGetter.getLevelScore(1),
+			() => DatabaseGetter.getLevelStars(1), () => DatabaseGetter.isLevelUnlocked(1), () => DatabaseGetter.getNumberOfStars(1) })
+		{
+			lookup();
+			Run.Sql(db, "UPDATE Settings SET ControlType = ControlType");
+		}
+	}
+
+	[Fact]
 	public void WithoutTheCopyDBObjectEachCallFallsBack()
 	{
 		Object.Destroy(GameObject.Find("CopyDB"));
