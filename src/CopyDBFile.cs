@@ -86,6 +86,10 @@ public class CopyDBFile : MonoBehaviour
                     System.IO.File.Move(tempFilenameWithPath, fileNameWithPath);
                     db.Open(fileNameWithPath);
                 }
+                else
+                {
+                    tempDb.Close();
+                }
 
 			}
 		}
