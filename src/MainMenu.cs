@@ -281,11 +281,11 @@ public class MainMenu : MonoBehaviour
     {
         if (ppause)
         {
-            FlurryAgent.Instance.onStartSession("YOUR_FLURRY_API_KEY");
+            FlurryAgent.Instance.onEndSession();
         }
         else
         {
-            FlurryAgent.Instance.onEndSession();
+            FlurryAgent.Instance.onStartSession("YOUR_FLURRY_API_KEY");
         }
     }
 

@@ -17,6 +17,8 @@ public class MenuTests
 		Assert.False(Engine.QuitRequested);
 		Run.Tap("BackButton");
 		Assert.True(Run.Shown("Game/Menu"));
+		Assert.Contains("[flurry] session end", Run.Printed(() => Host.Execute("pause")));
+		Assert.Contains("[flurry] session start", Run.Printed(() => Host.Execute("resume")));
 		Host.Execute("key escape");
 		Assert.True(Engine.QuitRequested);
 	}
