@@ -576,6 +576,9 @@ public class MainMenu : MonoBehaviour
         {
 
             CurrentPage = 20;
+            // The game played on the main-menu background; the games list is back on the pages one.
+            TweenAlpha.Begin(Backgrounds[0], 0.3f, 0f);
+            TweenAlpha.Begin(Backgrounds[2], 0.3f, 1f);
             Multiplayer.GetComponent<Multiplayer>().GetMyHAMFriends();
 
             MultiplayerGames.SetActive(true);

@@ -93,7 +93,10 @@ public partial class MultiplayerTests : IDisposable
 		Assert.Equal(0, Gameplay.currentQuestion);
 		Assert.Equal("0", Gameplay.ScoreLabel.text);
 
-		Run.Tap("BackButton", "NewGameButton", "FindGameButton");
+		Run.Tap("BackButton");
+		Engine.Run(0.5f);
+		Assert.Equal((0f, 1f), (Host.Find("Backgrounds/MenuBackground").GetComponent<UISprite>().alpha, Host.Find("Backgrounds/PagesBackground").GetComponent<UISprite>().alpha));
+		Run.Tap("NewGameButton", "FindGameButton");
 		Engine.Run(0.2f);
 		Assert.True(Run.Shown("SearchingForOpponent"));
 	}
