@@ -297,7 +297,7 @@ public class Multiplayer : MonoBehaviour
 		}
 		Debug.Log ("Game Is Active Stop Routine");
 		Debug.Log ("Counter " + testReplyCounter);
-		if (testReplyCounter == 3) {
+		if (testReplyCounter == 3 && g [2] != "1") {
 			StartMultiplayerGameAfterThumbnail ();
 		} else {
 			Debug.Log ("Counter " + testReplyCounter);

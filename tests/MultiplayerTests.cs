@@ -124,6 +124,20 @@ public partial class MultiplayerTests : IDisposable
 	}
 
 	[Fact]
+	public void APlayerWhoJoinsJustBeforeTheThirdCheckIsShownInsteadOfABot()
+	{
+		SignedIn("1001,Sara");
+		Run.Tap("FindGameButton");
+		Engine.Run(6);
+		server.Answer("newgame", "Ali", "2002");
+		Engine.Run(7);
+		Assert.Equal("Ali", Text("SearchingForOpponent/Player2/Name"));
+		Engine.Run(3);
+		Assert.True(Run.Shown("MultiplayerInGame"));
+		Assert.Equal((false, "2002"), (Gameplay.isBOT, Gameplay.player2TextureInGame.mainTexture.name));
+	}
+
+	[Fact]
 	public void FindingAWaitingGameJoinsItAsPlayerTwo()
 	{
 		string[] waiting = server.Answer("newgame", "Ali", "2002").Split(',');
