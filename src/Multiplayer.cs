@@ -266,6 +266,7 @@ public class Multiplayer : MonoBehaviour
 						mGameplay.botScore = Random.Range (3, 8);
 						gameIsActive = 1;
 						randname = Random.Range (0, BOTNames.Count);
+						botname = BOTNames [randname];
 						SearchingForOpponent.GetComponent<MultiplayerSearchForOpponent> ().BOTId = randname;
 						Debug.Log ("Counter " + testReplyCounter + " BOT NAME " + botname + " BOT SCORE " + mGameplay.botScore);
 						SearchingForOpponent.GetComponent<MultiplayerSearchForOpponent> ().Player2Name = botname;
@@ -276,7 +277,6 @@ public class Multiplayer : MonoBehaviour
 						Debug.Log ("Get Bot");
 						mGameplay.isBOT = true;
 						mGameplay.GetPlayer2Thumbnail ();
-						botname = BOTNames [randname];
 						UpdateBot (stringToEncrypt);
 						yield return new WaitForSeconds (2f);
 						
