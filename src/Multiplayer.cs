@@ -313,6 +313,9 @@ public class Multiplayer : MonoBehaviour
 	public void StartMultiplayerGameAfterThumbnail ()
 	{
 		
+		// A player who joined a waiting game (reply 2) is started by Game itself, not by the picture loader.
+		if (SearchingForOpponent.GetComponent<MultiplayerSearchForOpponent> ().GameRequest == 2)
+			return;
 		Debug.Log ("Here2");
 		
 		SearchingForOpponent.SetActive (false);

@@ -90,7 +90,8 @@ public class MultiplayerSearchForOpponent : MonoBehaviour
     }
     /// <summary>
     /// Second stage of the picture load: the real image URL is fetched, then the opponent slides in
-    /// and the match starts two seconds later.
+    /// and the match starts two seconds later (for a waiting player; a joiner's is started by
+    /// Multiplayer.Game).
     /// </summary>
     IEnumerator LoadPictureEnumerator(string url, LoadPictureCallback callback)
     {
