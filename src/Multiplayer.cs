@@ -208,6 +208,8 @@ public class Multiplayer : MonoBehaviour
 		
 		} else {
 			Debug.Log ("WWW Error: " + data_post.error);
+			LoaderController.TurnOffLoader (this.gameObject);
+			LoaderController.instance.ConnectionProblem.SetActive (true);
 		}
 	}
 

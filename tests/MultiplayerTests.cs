@@ -204,16 +204,16 @@ public partial class MultiplayerTests : IDisposable
 	}
 
 	[Fact]
-	public void WithTheServerUnreachableNothingCrashesAndTheLoaderStaysOnUntilBack()
+	public void WithTheServerUnreachableNothingCrashesAndTheLoaderGivesWayToTheNoticeUntilBack()
 	{
 		server.Stop();
 		string printed = Run.Printed(() =>
 		{
 			SignedIn("1001,Sara");
 			Run.Tap("FindGameButton");
-			Assert.True(Run.Shown("Loader/LoaderParent"));
-			Engine.Run(10.5f);
-			Assert.True(Run.Shown("Loader/ConnectionProblem"));
+			Engine.Run(0.2f);
+			Assert.False(Run.Shown("Loader/LoaderParent"));
+			Assert.True(Run.Shown("Loader/ConnectionProblem") && Run.Shown("FindGameButton"));
 			Run.Tap("BackButton");
 		});
 		Assert.False(Run.Shown("Loader/LoaderParent") || Run.Shown("SearchingForOpponent"));
