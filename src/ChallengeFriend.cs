@@ -123,6 +123,8 @@ public class ChallengeFriend : MonoBehaviour {
         else
         {
             Debug.Log("WWW Error: " + data_post.error);
+            LoaderController.TurnOffLoader(this.gameObject);
+            LoaderController.instance.ConnectionProblem.SetActive(true);
         }
 
     }

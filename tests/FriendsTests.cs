@@ -68,7 +68,7 @@ public partial class MultiplayerTests
 	}
 
 	[Fact]
-	public void ChallengingAFriendPlaysTheNewGameAndPushesAndAgainWhilePendingSaysSo()
+	public void ChallengingAFriendPlaysTheNewGameAndPushesAndAgainWhilePendingOrUnreachableSaysSo()
 	{
 		server.Answer("adduser", "Ali", "2002");
 		server.Answer("addfriend", "1001", "2002");
@@ -97,6 +97,12 @@ public partial class MultiplayerTests
 		Assert.Equal("لديك مباراة قائمة مع هذا اللاعب", Host.Find("Game/MessageCenter/Text").GetComponent<HAMArabicText>().text);
 		Assert.False(Run.Shown("MultiplayerInGame") || Run.Shown("Loader/LoaderParent"));
 		Assert.Single(server.Answer("getgames", "1001").TrimEnd('~').Split('~'));
+
+		server.Stop();
+		Run.Tap("Game/Multiplayer/MultiplayerChallengeFriends/HAMFriendsScroll/Table/#1/ChallengeButton");
+		Engine.Run(0.2f);
+		Assert.False(Run.Shown("Loader/LoaderParent"));
+		Assert.True(Run.Shown("Loader/ConnectionProblem"));
 	}
 
 	[Fact]
