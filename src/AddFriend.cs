@@ -18,7 +18,7 @@ public class AddFriend : MonoBehaviour
 	public GameObject AddFriendErrorMessage;
 	public GameObject Multiplayer;
 	public GameObject GameDetails;
-	string url = "http://api.example/ham/";
+	string url = "https://api.example/ham/";
 	XxTeaHelper enc = new XxTeaHelper ();
 	
 	void Start ()

@@ -17,7 +17,7 @@ public class ChallengeFriend : MonoBehaviour {
     private string opponentName;
     private string opponentFacebookId;
 
-    string url = "http://gameserver.example/ham/";
+    string url = "https://gameserver.example/ham/";
     XxTeaHelper enc = new XxTeaHelper();
 
     void Start()

@@ -6,7 +6,7 @@ public class FriendsChallenges : MonoBehaviour {
 
 	public GameObject ChallengesHome;
 
-	string url = "http://challenges.example/game/";
+	string url = "https://challenges.example/game/";
 	XxTeaHelper enc = new XxTeaHelper ();
 
 	// Use this for initialization

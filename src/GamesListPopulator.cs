@@ -14,7 +14,7 @@ public class GamesListPopulator : MonoBehaviour {
 
 	public GetChallengeGame getChallengeGame;
 
-	private string url = "http://game-server.example/ham/";
+	private string url = "https://game-server.example/ham/";
 
 	private XxTeaHelper enc = new XxTeaHelper();
 

@@ -17,7 +17,7 @@ public class GetChallengeGame : MonoBehaviour {
     private string opponentName;
     private string opponentFacebookId;
     public GameObject ChallengeMessage;
-    string url = "http://gameserver.example/ham/";
+    string url = "https://gameserver.example/ham/";
     XxTeaHelper enc = new XxTeaHelper();
     List<string> questionsList = new List<string>();
 

@@ -11,7 +11,7 @@ public class HamFriends : MonoBehaviour {
 
 	public ChallengeFriend challengeFriend;
 
-	private string url = "http://game-server.example/ham/";
+	private string url = "https://game-server.example/ham/";
 
 	private XxTeaHelper enc = new XxTeaHelper();
 

@@ -121,7 +121,7 @@ public class MainMenu : MonoBehaviour
         });
     }
 
-    string url = "http://game-server.example/ham/";
+    string url = "https://game-server.example/ham/";
     XxTeaHelper enc = new XxTeaHelper();
 
     /// <summary>

@@ -40,7 +40,7 @@ public class Multiplayer : MonoBehaviour
 
 	public GameObject GamesScrollGrid;
 
-	private string url = "http://game-server.example/ham/";
+	private string url = "https://game-server.example/ham/";
 
 	private XxTeaHelper enc = new XxTeaHelper();
 

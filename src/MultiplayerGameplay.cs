@@ -47,7 +47,7 @@ public class MultiplayerGameplay : MonoBehaviour {
 
 	private List<QuestionInfo> questionsPool = new List<QuestionInfo>();
 
-	private string url = "http://game-server.example/ham/";
+	private string url = "https://game-server.example/ham/";
 
 	private XxTeaHelper xxtea = new XxTeaHelper();
 

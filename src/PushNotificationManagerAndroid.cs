@@ -26,7 +26,7 @@ public class PushNotificationManagerAndroid : MonoBehaviour
 	public int Score2;
 	public int isActive;
 	public int isFinished;
-	string url = "http://api.example/ham/";
+	string url = "https://api.example/ham/";
 	XxTeaHelper enc = new XxTeaHelper();
 	List<string> questionsList = new List<string>();
 

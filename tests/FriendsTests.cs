@@ -120,8 +120,9 @@ public partial class MultiplayerTests
 		Run.Tap("ChallengesHome", Grid + "/#1");
 		Assert.True(Run.Shown("Game/ChallengeMessage"));
 		Assert.Equal("Omar", Host.Find("Game/ChallengeMessage/Name").GetComponent<HAMArabicText>().text);
-		Run.Tap("Game/ChallengeMessage/Buttons/RejectButton");
-		Engine.Run(0.2f);
+		string printed = Run.Printed(() => { Run.Tap("Game/ChallengeMessage/Buttons/RejectButton"); Engine.Run(0.2f); });
+		Assert.Contains("POST URL : https://", printed);
+		Assert.DoesNotContain("http://", printed);
 		Assert.False(Run.Shown("Game/ChallengeMessage") || Run.Shown("Loader/LoaderParent"));
 		Assert.DoesNotContain("Omar", server.Answer("getgames", "2002"));
 		Assert.Single(Run.Children(Grid));

@@ -220,6 +220,7 @@ public partial class MultiplayerTests : IDisposable
 		Assert.True(Run.Shown("Game/GameSelect"));
 		Assert.Equal(0, GameManager.instance.DBUserID);
 		Assert.DoesNotContain("Exception", printed);
+		Assert.DoesNotContain("http://", printed);
 	}
 
 	[Fact]
