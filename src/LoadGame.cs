@@ -13,14 +13,14 @@ public class LoadGame : MonoBehaviour {
             GameObject GM = Instantiate(gm) as GameObject;
             GM.name = "GameManager";
         }
-        Invoke ("lLevel", 2.0f);
+        Invoke ("LoadMenu", 2.0f);
     }
 
     void Start () {
         Invoke("AddGM", 2.0f);
     }
 
-    void lLevel () {
+    void LoadMenu () {
         Application.LoadLevel("Menu");
     }
 
