@@ -277,9 +277,9 @@ public class MainMenu : MonoBehaviour
     /// <summary>
     /// Flurry session start and end are tied to Unity pause events here and to quit below.
     /// </summary>
-    public void OnApplicationPause(bool ppause)
+    public void OnApplicationPause(bool paused)
     {
-        if (ppause)
+        if (paused)
         {
             FlurryAgent.Instance.onEndSession();
         }
