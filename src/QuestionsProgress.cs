@@ -273,11 +273,11 @@ public class QuestionsProgress : MonoBehaviour {
 
                 // The order is theme id, difficulty, then double-score flag, and OpenQuestion
                 // receives them in that order.
-                List<int> versus = new List<int>();
-                versus.Add(go.GetComponent<QuestionItem>().MyTheme.id);
-                versus.Add(go.GetComponent<QuestionItem>().difficulty);
-                versus.Add(go.GetComponent<QuestionItem>().doubleScore);
-                this.JourneyMode.GetComponent<JourneyMode>().OpenQuestion(versus);
+                List<int> parameters = new List<int>();
+                parameters.Add(go.GetComponent<QuestionItem>().MyTheme.id);
+                parameters.Add(go.GetComponent<QuestionItem>().difficulty);
+                parameters.Add(go.GetComponent<QuestionItem>().doubleScore);
+                this.JourneyMode.GetComponent<JourneyMode>().OpenQuestion(parameters);
             }
         }
     }
