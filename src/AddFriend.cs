@@ -135,9 +135,8 @@ public class AddFriend : MonoBehaviour
 		StartCoroutine ("SendPushRoutine", s);
 	}
 
-	public IEnumerator SendPushRoutine (string ss)
+	public IEnumerator SendPushRoutine (string s)
 	{
-		string s = ss;
 		// The payload is the opponent id, then the local database user id.
 		string stringToEncrypt = s + "~" + GameManager.instance.DBUserID.ToString ();
 		Debug.Log ("String to Encrypt : " + stringToEncrypt);

@@ -134,10 +134,8 @@ public class ChallengeFriend : MonoBehaviour {
         StartCoroutine("SendPushRoutine", s);
     }
 
-    public IEnumerator SendPushRoutine(string ss)
+    public IEnumerator SendPushRoutine(string s)
     {
-        string s = ss;
-
         string stringToEncrypt = s + "~" + GameManager.instance.DBUserID.ToString();
         Debug.Log("String to Encrypt : " + stringToEncrypt);
         string encryptedUserText = enc.XxteaEncryptToBase64(stringToEncrypt, enc.XXTEAKey);

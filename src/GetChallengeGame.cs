@@ -61,9 +61,8 @@ public class GetChallengeGame : MonoBehaviour {
         StartCoroutine("CancelChallenge", mpGame.GameId.ToString());
     }
 
-    public IEnumerator CancelChallenge(string ss)
+    public IEnumerator CancelChallenge(string s)
     {
-        string s = ss;
         string stringToEncrypt = s;
         Debug.Log("String to Encrypt : " + stringToEncrypt);
         string encryptedUserText = enc.XxteaEncryptToBase64(stringToEncrypt, enc.XXTEAKey);
@@ -75,9 +74,8 @@ public class GetChallengeGame : MonoBehaviour {
         yield return null;
     }
 
-    public IEnumerator UpdateChallenge(string ss)
+    public IEnumerator UpdateChallenge(string s)
     {
-        string s = ss;
         string stringToEncrypt = s;
         Debug.Log("String to Encrypt : " + stringToEncrypt);
         string encryptedUserText = enc.XxteaEncryptToBase64(stringToEncrypt, enc.XXTEAKey);
@@ -133,10 +131,8 @@ public class GetChallengeGame : MonoBehaviour {
         StartCoroutine("SendPushRoutine", s);
     }
 
-    public IEnumerator SendPushRoutine(string ss)
+    public IEnumerator SendPushRoutine(string s)
     {
-        string s = ss;
-
         string stringToEncrypt = s + "~" + GameManager.instance.DBUserID.ToString();
         Debug.Log("String to Encrypt : " + stringToEncrypt);
         string encryptedUserText = enc.XxteaEncryptToBase64(stringToEncrypt, enc.XXTEAKey);

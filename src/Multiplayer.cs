@@ -350,9 +350,9 @@ public class Multiplayer : MonoBehaviour
 		StartCoroutine ("UpdateBotRoutine", s);
 	}
 
-	public IEnumerator UpdateBotRoutine (string ss)
+	public IEnumerator UpdateBotRoutine (string s)
 	{
-		string stringToEncrypt = ss;
+		string stringToEncrypt = s;
 		Debug.Log ("String to Encrypt : " + stringToEncrypt);
 		string encryptedUserText = enc.XxteaEncryptToBase64 (stringToEncrypt, enc.XXTEAKey);
 		Debug.Log ("Encrypted Text : " + encryptedUserText);

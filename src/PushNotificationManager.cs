@@ -53,7 +53,7 @@ public class PushNotificationManager : MonoBehaviour
 	{
 	}
 
-	public IEnumerator CancelChallenge (string ss)
+	public IEnumerator CancelChallenge (string s)
 	{
 		yield return null;
 	}
@@ -63,7 +63,7 @@ public class PushNotificationManager : MonoBehaviour
 		yield return null;
 	}
 
-	public IEnumerator UpdateChallenge (string ss)
+	public IEnumerator UpdateChallenge (string s)
 	{
 		yield return null;
 	}

@@ -105,9 +105,8 @@ public class PushNotificationManagerAndroid : MonoBehaviour
 		StartCoroutine ("CancelChallenge", CurrentGameID.ToString ());
 	}
 
-	public IEnumerator CancelChallenge (string ss)
+	public IEnumerator CancelChallenge (string s)
 	{
-		string s = ss;
 		string stringToEncrypt = s;
 		Debug.Log ("String to Encrypt : " + stringToEncrypt);
 		string encryptedUserText = enc.XxteaEncryptToBase64 (stringToEncrypt, enc.XXTEAKey);
@@ -139,9 +138,8 @@ public class PushNotificationManagerAndroid : MonoBehaviour
 		yield return null;
 	}
 
-	public IEnumerator UpdateChallenge (string ss)
+	public IEnumerator UpdateChallenge (string s)
 	{
-		string s = ss;
 		string stringToEncrypt = s;
 		Debug.Log ("String to Encrypt : " + stringToEncrypt);
 		string encryptedUserText = enc.XxteaEncryptToBase64 (stringToEncrypt, enc.XXTEAKey);
