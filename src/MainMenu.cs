@@ -313,10 +313,9 @@ public class MainMenu : MonoBehaviour
     {
         // Rounds down to a multiple of five. For example, 4 / 5 = 0.8, floored to 0, times 5 gives
         // 0; 13 gives 10. Negative input floors away from zero, so -1 gives -5.
-        float tempInt = Mathf.Floor(i / 5f) * 5f;
-        // tempInt is already whole, so CeilToInt only converts the type and never rounds it up.
-        int rounded = Mathf.CeilToInt(tempInt);
-        return rounded;
+        // The floored value is already whole, so CeilToInt only converts the type and never rounds
+        // it up.
+        return Mathf.CeilToInt(Mathf.Floor(i / 5f) * 5f);
     }
 
     public void JustEnter()

@@ -114,9 +114,7 @@ public class QuestionsProgress : MonoBehaviour {
     /// the already whole value to int.
     /// </summary>
     int round (int i) {
-        float test = Mathf.Floor(i/5f)*5f;
-        int rounded = Mathf.CeilToInt(test);
-        return rounded;
+        return Mathf.CeilToInt(Mathf.Floor(i/5f)*5f);
     }
 
     public void AnimateCheckpoint(){
