@@ -160,7 +160,7 @@ public class QuestionsProgress : MonoBehaviour {
 
         if(questionCheck == 0){
             Questions[JourneyMode.gameObject.GetComponent<JourneyMode>().CurrentQuestion].GetComponent<QuestionItem>().GetComponent<UISprite>().color = new Color (1f, 1f, 1f, 1f);
-            Questions[JourneyMode.gameObject.GetComponent<JourneyMode>().CurrentQuestion].GetComponent<QuestionItem>().GetComponent<QuestionItem>().canAnswer = true;
+            Questions[JourneyMode.gameObject.GetComponent<JourneyMode>().CurrentQuestion].GetComponent<QuestionItem>().canAnswer = true;
             Questions[JourneyMode.gameObject.GetComponent<JourneyMode>().CurrentQuestion].GetComponent<QuestionItem>().gameObject.GetComponent<Animator>().SetTrigger("CanAnswer");
             Questions[JourneyMode.gameObject.GetComponent<JourneyMode>().CurrentQuestion].GetComponent<QuestionItem>().gameObject.GetComponent<Animator>().SetTrigger("Unlocked");
             if(Questions[JourneyMode.gameObject.GetComponent<JourneyMode>().CurrentQuestion].gameObject.transform.parent.GetComponent<SpringPanel>()){
