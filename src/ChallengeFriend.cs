@@ -150,7 +150,6 @@ public class ChallengeFriend : MonoBehaviour {
 
     IEnumerator SendPushRequest(string s)
     {
-        int opponentFinished = 0;
         Debug.Log("Sending Push Notification");
         string post_url = url + "simplepush.php?e=" + s;
         Debug.Log("POST URL : " + post_url);

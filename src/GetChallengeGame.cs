@@ -147,7 +147,6 @@ public class GetChallengeGame : MonoBehaviour {
 
     IEnumerator SendPushRequest(string s)
     {
-        int opponentFinished = 0;
         Debug.Log("Sending Push Notification");
         string post_url = url + "sendpush.php?e=" + s;
         Debug.Log("POST URL : " + post_url);
