@@ -14,12 +14,13 @@ public class WinManager : MonoBehaviour {
 	public GameObject ScoreLabel;
 
 	/// <summary>
-	/// A question gives at most its 20 s of remaining time, so a level can give 20 × questionsNumber.
+	/// A question gives at most its QuestionTime (20 s) of remaining time, so a level can give
+	/// QuestionTime × questionsNumber.
 	/// Two thirds of that or more gives three stars, one third or more two, anything else one.
 	/// </summary>
 	public void CalculateStars(int questionsNumber, float score, int passed)
 	{
-		float most = questionsNumber * 20f;
+		float most = questionsNumber * JourneyMode.GetComponent<JourneyMode>().QuestionTime;
 		int stars = 1;
 		if (score * 3 >= most * 2) {
 			stars = 3;
