@@ -147,7 +147,7 @@ namespace UnityEngine
 		{
 			c.done = true;
 			// Whoever waits on this coroutine goes on at once.
-			foreach (Coroutine w in coroutines.ToList()) if (!w.done && w.wait == (object)c) Advance(w);
+			foreach (Coroutine w in coroutines.ToList()) if (!w.done && w.wait == c) Advance(w);
 		}
 
 		internal static void StopCoroutinesUnder(GameObject go)
