@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J18: HAMArabicText shapes its text for display through the Arabic fixer.</summary>
+/// <summary>HAMArabicText shapes its text for display through the Arabic fixer.</summary>
 public class ArabicTextTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J16: DatabaseGetter's calls against the installed copy of the bundled database, table by table.</summary>
+/// <summary>DatabaseGetter's calls against the installed copy of the bundled database, table by table.</summary>
 public class DatabaseTests
 {
 	public DatabaseTests() { Run.ToMenu(); }

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J12's details and add friend, J13–J15: friends, their challenges and pushes, against the same in-process server.</summary>
+/// <summary>A game's details and add friend; friends, their challenges and pushes, against the same in-process server.</summary>
 public partial class MultiplayerTests
 {
 	const string Grid = "Game/Multiplayer/MultiplayerGames/InfiniteScroller/Grid";

@@ -4,7 +4,7 @@ using ArabicSupport;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J7–J10: worlds, levels, timed play on the question maps, power-ups and the level end, through the host's taps.</summary>
+/// <summary>Worlds, levels, timed play on the question maps, power-ups and the level end, through the host's taps.</summary>
 public class JourneyTests
 {
 	static JourneyMode Journey { get { return Host.Find("Game/JourneyMode").GetComponent<JourneyMode>(); } }

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J2–J5: the menu scene's pages, settings, store and Facebook, through the host's taps.</summary>
+/// <summary>The menu scene's pages, settings, store and Facebook, through the host's taps.</summary>
 public class MenuTests
 {
 	[Fact]

@@ -6,7 +6,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J11 and J12's games list, through the game server stand-in on a free loopback port; the other player is the test's own requests.</summary>
+/// <summary>Finding a game and the games list, through the game server stand-in on a free loopback port; the other player is the test's own requests.</summary>
 public partial class MultiplayerTests : IDisposable
 {
 	readonly server::GameServer server;

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J6: practice by theme, through the host's taps.</summary>
+/// <summary>Practice by theme, through the host's taps.</summary>
 public class PracticeTests
 {
 	static string Text(GameObject go) { return go.GetComponent<HAMArabicText>().text; }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J18: the banner, background cross-fade, question sounds, SQLiteManager and JourneyPreferences.</summary>
+/// <summary>The banner, background cross-fade, question sounds, SQLiteManager and JourneyPreferences.</summary>
 public class SmallPartsTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1: the Loading scene installs the database, makes the GameManager and opens the menu.</summary>
+/// <summary>The Loading scene installs the database, makes the GameManager and opens the menu.</summary>
 public class StartupTests
 {
 	[Fact]
