@@ -69,8 +69,7 @@ public class MenuTests
 		Assert.False(Host.Find("Music").audio.isPlaying);
 		Assert.Equal("soundoff", Host.Find("Game/Menu/SoundButton/Sprite").GetComponent<UISprite>().spriteName);
 		Assert.Equal("vibrate-off", Host.Find("Game/Menu/VibrateButton/Icon").GetComponent<UISprite>().spriteName);
-		string printed = Run.Printed(() => Run.Tap("EnterButton", "SoundButton", "VibrateButton"));
-		Assert.Contains("[vibrate]", printed);
+		Assert.Contains("[vibrate]", Run.Printed(() => Run.Tap("EnterButton", "SoundButton", "VibrateButton")));
 		Assert.True(Host.Find("Music").audio.isPlaying);
 		Assert.Equal("sound", Host.Find("Game/Menu/SoundButton/Sprite").GetComponent<UISprite>().spriteName);
 		Assert.Equal("vibrate-on", Host.Find("Game/Menu/VibrateButton/Icon").GetComponent<UISprite>().spriteName);
