@@ -39,7 +39,7 @@ public class JourneyTests
 	/// <summary>Taps the button and checks the score gained: the seconds left, doubled on the double-score node, and the question, only it, out of the pools; then back to the map.</summary>
 	static void Gains(GameObject node, string button)
 	{
-		float before = Journey.Score, left = Mathf.CeilToInt(Slider * 20 * 100) / 100f;
+		float before = Journey.Score, left = Mathf.CeilToInt(Slider * Journey.QuestionTime * 100) / 100f;
 		int pooled = Pools.Count();
 		Run.Tap(button);
 		Assert.Equal(pooled - 1, Pools.Count());

@@ -190,7 +190,7 @@ public partial class MultiplayerTests : IDisposable
 		Environment.SetEnvironmentVariable("HAM_FB_USER", "1001,Sara");
 		Run.Tap("BackButton", "FacebookSignin", "PlayButton", "MultiplayerButton");
 
-		Transform grid = Host.Find("Game/Multiplayer/MultiplayerGames/InfiniteScroller/Grid").transform;
+		Transform grid = Host.Find(Grid).transform;
 		Assert.Equal(2, grid.childCount);
 		Assert.Equal(Part<Multiplayer>("").BOTNames[3], grid.GetChild(0).FindChild("Name").GetComponent<HAMArabicText>().text);
 		Assert.Equal("0 - 5", grid.GetChild(0).FindChild("Score").GetComponent<UILabel>().text);
@@ -198,7 +198,7 @@ public partial class MultiplayerTests : IDisposable
 		Assert.Equal("4 - 7", grid.GetChild(1).FindChild("Score").GetComponent<UILabel>().text);
 		MultiplayerGame row = grid.GetChild(1).GetComponent<MultiplayerGame>();
 		Assert.Equal(new[] { game[1], "2002", "Ali", game[4], game[5] }, new[] { row.GameId.ToString(), row.GameP1, row.GameP1Name, row.questions, row.dateCreated });
-		Run.Tap("Game/Multiplayer/MultiplayerGames/InfiniteScroller/Grid/#1");
+		Run.Tap(Grid + "/#1");
 		Assert.Equal(Part<Multiplayer>("").BOTNames[3], Text("MultiplayerGameDetail/Player2/Name"));
 		Assert.False(Run.Shown("AddFriendButton"));
 	}
