@@ -29,8 +29,8 @@ public class CopyDBFile : MonoBehaviour
 		yield return www;
 		bytes = www.bytes;
 		if (bytes != null) {
-			string filename = Application.persistentDataPath + "/"; 
-			string fileNameWithPath = filename + dbfilename;
+			string persistentPath = Application.persistentDataPath + "/"; 
+			string fileNameWithPath = persistentPath + dbfilename;
 			if (!System.IO.File.Exists (fileNameWithPath)) { // copy database if it doesn't exist
 				using (System.IO.FileStream fs = new System.IO.FileStream (fileNameWithPath, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.ReadWrite)) {
 					fs.Write (bytes, 0, bytes.Length);
@@ -38,7 +38,7 @@ public class CopyDBFile : MonoBehaviour
 				}
 				db.Open (fileNameWithPath);
 			} else {
-                string tempFilenameWithPath = filename + "HAM_Temp.db";	
+                string tempFilenameWithPath = persistentPath + "HAM_Temp.db";	
                 using (System.IO.FileStream fs = new System.IO.FileStream(tempFilenameWithPath, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.ReadWrite))
                 {
                     fs.Write(bytes, 0, bytes.Length);
